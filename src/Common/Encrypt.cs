@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Linq;
+using System.Security.Cryptography;
 
 namespace SyviDex.Common
 {

@@ -298,7 +298,7 @@ namespace SyviDex.DataModel
     /// </summary>
     public class ZendenexDataItem : ZendenexDataCommon
     {
-        public ZendenexDataItem(object item, string title, string subtitle, string imagePath, string description, string content, ZendenexDataGroup group, object result, int index, int ctype, int uicontrol, bool hasImage, long replyCount, long forwardCount)
+        public ZendenexDataItem(object item, string title, string subtitle, string imagePath, string description, string content, ZendenexDataGroup group, object result, int index, int ctype, int uicontrol = 0, bool hasImage = false, long replyCount = 0L, long forwardCount = 0L)
             : base(item, title, subtitle, imagePath, description, result, index, ctype, uicontrol, hasImage, replyCount, forwardCount)
         {
             this._content = content;
@@ -336,7 +336,7 @@ namespace SyviDex.DataModel
         /// A plain field: changing it raises no notification, so bindings won't see it.
         /// </summary>
         public ZendenexDataItem SelectItem;
-        public ZendenexDataGroup(object item, string title, string subtitle, string imagePath, string description, object result, int index, int ctype, int uicontrol, bool hasImage, long replyCount, long forwardCount)
+        public ZendenexDataGroup(object item, string title, string subtitle, string imagePath, string description, object result, int index = 0, int ctype = 0, int uicontrol = 0, bool hasImage = false, long replyCount = 0L, long forwardCount = 0L)
             : base(item, title, subtitle, imagePath, description, result, index, ctype, uicontrol, hasImage, replyCount, forwardCount)
         {
         }

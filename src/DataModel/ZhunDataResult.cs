@@ -243,6 +243,25 @@ namespace SyviDex.DataModel
         /// </summary>
         public int DynaID { get; set; }
 
+        [DataMember]
+        /// <summary>
+        /// 方形图片URL
+        /// </summary>
+        public string square { get; set; }
+
+        /// <summary>
+        /// ActionType 的取值
+        /// </summary>
+        public static class ActionTypes
+        {
+            public const int PageSkip1 = 1;       // 列表页
+            public const int PageSkip2 = 2;       // 内容页
+            public const int PageSkip3 = 3;       // 表单页
+            public const int APISkip = 4;         // 调用接口
+            public const int WebShow = 10;        // 网页
+            public const int WebShowExternal = 11;
+        }
+
         /// <summary>
         /// Makes a deep copy by running the item through DataContractSerializer and back, so the
         /// copy shares no object with the original.
@@ -351,6 +370,38 @@ namespace SyviDex.DataModel
         /// </summary>
         public List<ActionItem> ActionItems { get; set; }
 
+        /// <summary>
+        /// 图片列表
+        /// </summary>
+        public List<ItemImage> Imgs { get; set; }
+
+    }
+
+    /// <summary>
+    /// 信息项图片
+    /// </summary>
+    public class ItemImage
+    {
+        public string url { get; set; }
+    }
+
+    /// <summary>
+    /// 内容项封面图片
+    /// </summary>
+    public class CoverImage
+    {
+        public string imgUrl { get; set; }
+    }
+
+    /// <summary>
+    /// 分页信息
+    /// </summary>
+    public class PageInfo
+    {
+        /// <summary>
+        /// 总项数
+        /// </summary>
+        public int TotalCounts { get; set; }
     }
 
     /// <summary>
@@ -471,6 +522,16 @@ namespace SyviDex.DataModel
         /// C对象
         /// </summary>
         public CObject CObject { get; set; }
+
+        /// <summary>
+        /// 封面
+        /// </summary>
+        public CoverImage cover { get; set; }
+
+        /// <summary>
+        /// 图片列表
+        /// </summary>
+        public List<CoverImage> zpics { get; set; }
         
         /// <summary>
         /// 操作项
@@ -508,6 +569,11 @@ namespace SyviDex.DataModel
         /// 图片URL
         /// </summary>
         public string ImgUrl { get; set; }
+
+        /// <summary>
+        /// 封面URL
+        /// </summary>
+        public string cover { get; set; }
 
         /// <summary>
         ///  可用操作
