@@ -22,6 +22,12 @@ namespace SyviDex.Controls.HubTileControl
     public sealed class ImageHubTile : Control
     {
         internal int _stallingCounter;
+
+        public ImageHubTile()
+        {
+            this.Loaded += ImageHubTile_Loaded;
+            this.Unloaded += ImageHubTile_Unloaded;
+        }
         #region ImageHubTile Public Members
 
         #region DependencyProperty

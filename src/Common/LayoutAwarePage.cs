@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using Windows.Foundation.Collections;
+using Windows.UI.Core;
+using Windows.UI.ViewManagement;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Navigation;
+
+namespace SyviDex.Common
+{
+    /// <summary>
+    /// 页面基类：DefaultViewModel、导航参数（LoadState/SaveState）、返回按钮和视图状态
+    /// </summary>
+    [Windows.Foundation.Metadata.WebHostHidden]
+    public class LayoutAwarePage : Page
+    {
+        private readonly IObservableMap<String, Object> _defaultViewModel = new PropertySet();
+
+        public LayoutAwarePage()
+        {
+            // 页面载入后按窗口大小切换视图状态，卸载后不再跟随
+            this.Loaded += (sender, e) =>
+            {
+                this.InvalidateVisualState();
+                Window.Current.SizeChanged += this.WindowSizeChanged;
+            };
+            this.Unloaded += (sender, e) =>
+            {
+                Window.Current.SizeChanged -= this.WindowSizeChanged;
+            };
+        }
+
+        /// <summary>
+        /// 页面 DataContext 绑定的视图模型
+        /// </summary>
+        protected IObservableMap<String, Object> DefaultViewModel
+        {
+            get { return _defaultViewModel; }
+        }
+
+        protected override void OnNavigatedTo(NavigationEventArgs e)
+        {
+            base.OnNavigatedTo(e);
+            this.LoadState(e.Parameter, new Dictionary<String, Object>());
+        }
+
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            base.OnNavigatedFrom(e);
+            this.SaveState(new Dictionary<String, Object>());
+        }
+
+        protected virtual void LoadState(Object navigationParameter, Dictionary<String, Object> pageState)
+        {
+        }
+
+        protected virtual void SaveState(Dictionary<String, Object> pageState)
+        {
+        }
+
+        /// <summary>
+        /// 返回上一页（可用作按钮的 Click 处理程序）
+        /// </summary>
+        protected virtual void GoBack(object sender, RoutedEventArgs e)
+        {
+            if (this.Frame != null && this.Frame.CanGoBack)
+            {
+                this.Frame.GoBack();
+            }
+        }
+
+        /// <summary>
+        /// 视图状态对应的 VisualState 名称（ApplicationViewStates 组）
+        /// </summary>
+        protected virtual string DetermineVisualState(ApplicationViewState viewState)
+        {
+            return viewState.ToString();
+        }
+
+        public void InvalidateVisualState()
+        {
+            VisualStateManager.GoToState(this, this.DetermineVisualState(ApplicationView.Value), false);
+        }
+
+        private void WindowSizeChanged(object sender, WindowSizeChangedEventArgs e)
+        {
+            this.InvalidateVisualState();
+        }
+    }
+}
