@@ -356,7 +356,7 @@ namespace SyviDex
                                                                     // On failure the picture is swapped for the packaged
                                                                     // error image at 32 by 32, and the line height
                                                                     // follows so the row keeps its size.
-                                                                    img.Source = new BitmapImage(new Uri("ms-appx:///Assets/picture_error.png.png", UriKind.Absolute));
+                                                                    img.Source = new BitmapImage(new Uri("ms-appx:///Assets/picture_error.png", UriKind.Absolute));
                                                                     img.Width = 32;
                                                                     img.Height = 32;
                                                                     ph.LineHeight = 32;
@@ -393,7 +393,7 @@ namespace SyviDex
                                                             img.Height = 100;
                                                             bii.ImageFailed += (se, ev) =>
                                                             {
-                                                                img.Source = new BitmapImage(new Uri("ms-appx:///Assets/picture_error.png.png", UriKind.Absolute));
+                                                                img.Source = new BitmapImage(new Uri("ms-appx:///Assets/picture_error.png", UriKind.Absolute));
                                                                 img.Width = 32;
                                                                 img.Height = 32;
                                                                 ph.LineHeight = 32;
@@ -443,7 +443,7 @@ namespace SyviDex
                                                         img.Tapped += img_Tapped;
                                                         bii.ImageFailed += (se, ev) =>
                                                         {
-                                                            img.Source = new BitmapImage(new Uri("ms-appx:///Assets/picture_error.png.png", UriKind.Absolute));
+                                                            img.Source = new BitmapImage(new Uri("ms-appx:///Assets/picture_error.png", UriKind.Absolute));
                                                             img.Width = 32;
                                                             img.Height = 32;
                                                             ph.LineHeight = 32;
@@ -477,7 +477,7 @@ namespace SyviDex
                                                         img.Tapped += hplink_Click;
                                                         bii.ImageFailed += (se, ev) =>
                                                         {
-                                                            img.Source = new BitmapImage(new Uri("ms-appx:///Assets/picture_error.png.png", UriKind.Absolute));
+                                                            img.Source = new BitmapImage(new Uri("ms-appx:///Assets/picture_error.png", UriKind.Absolute));
                                                             img.Width = 32;
                                                             img.Height = 32;
                                                             ph.LineHeight = 32;
