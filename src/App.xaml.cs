@@ -70,6 +70,7 @@ namespace SyviDex
             // Runs before the login check below, so the saved login settings are read only after
             // this call.
             Common.StorageHelp.CheckStorageExpired();
+            Common.StorageHelp.SetImageStorageTime(7);
             string arg = args.Arguments;
             if (frame.Content == null)
             {
