@@ -11,7 +11,6 @@ using Windows.UI.Xaml.Navigation;
 using SyviDex.Common;
 using SyviDex.Controls;
 using SyviDex.DataModel;
-using SyviDex.ZendenexPages;
 
 namespace SyviDex
 {
@@ -85,22 +84,12 @@ namespace SyviDex
         /// <summary>
         /// 点击磁贴（轮播和翻转磁贴自己处理点击，没有 Item）
         /// </summary>
-        private async void ItemView_ItemClick(object sender, ItemClickEventArgs e)
+        private void ItemView_ItemClick(object sender, ItemClickEventArgs e)
         {
             object item = ((ZendenexDataItem)e.ClickedItem).Item;
             if (item != null)
             {
-                ActionHandle actionHandle = new ActionHandle();
-                actionHandle.DoneHandle += actionHandle_DoneHandle;
-                await actionHandle.Navigate(item);
-            }
-        }
-
-        private void actionHandle_DoneHandle(Type NavType, object OutParam, bool IsNav)
-        {
-            if (IsNav)
-            {
-                this.Frame.Navigate(NavType, OutParam);
+                RouteItem(item);
             }
         }
 

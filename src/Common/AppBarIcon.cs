@@ -2,6 +2,8 @@ using Windows.UI.Xaml.Automation;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using System;
+using System.Collections.Generic;
+using SyviDex.DataModel;
 
 namespace SyviDex.Common
 {
@@ -213,6 +215,25 @@ namespace SyviDex.Common
             // The original caption is stored as the automation name, not the keyword it was
             // reduced to.
             btn.SetValue(appBarIconNameDP, btnName);
+        }
+
+        /// <summary>
+        /// 为每个行动项在面板中放一个应用栏按钮（替换面板中原有的按钮），Tag 为行动项
+        /// </summary>
+        public static void SetActionButtons(Panel panel, List<ActionItem> actions, RoutedEventHandler click)
+        {
+            panel.Children.Clear();
+            if (actions == null)
+            {
+                return;
+            }
+            foreach (ActionItem action in actions)
+            {
+                Button button = new Button { Tag = action };
+                GetAppBarIconStyle(button, action.ActionName);
+                button.Click += click;
+                panel.Children.Add(button);
+            }
         }
     }
 }

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Windows.Foundation.Collections;
+using Windows.UI.Popups;
 using Windows.UI.Core;
 using Windows.UI.ViewManagement;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Navigation;
+using SyviDex.ZendenexPages;
 
 namespace SyviDex.Common
 {
@@ -81,6 +83,57 @@ namespace SyviDex.Common
         public void InvalidateVisualState()
         {
             VisualStateManager.GoToState(this, this.DetermineVisualState(ApplicationView.Value), false);
+        }
+
+        /// <summary>
+        /// 按 ActionHandle 打开数据项或行动项对应的页面
+        /// </summary>
+        protected async void RouteItem(object item)
+        {
+            ActionHandle actionHandle = new ActionHandle();
+            actionHandle.DoneHandle += (navType, outParam, isNav) =>
+            {
+                if (isNav)
+                {
+                    this.Frame.Navigate(navType, outParam);
+                }
+            };
+            await actionHandle.Navigate(item);
+        }
+
+        /// <summary>
+        /// 标题为“提示”的消息框；已有消息框打开时不再显示
+        /// </summary>
+        protected static async void ShowMessage(string message)
+        {
+            try
+            {
+                await new MessageDialog(message ?? "操作失败", "提示").ShowAsync();
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// 列表横向滚动到末尾时调用 loadMore（翻页）
+        /// </summary>
+        protected static void WhenScrolledToEnd(ListViewBase list, Action loadMore)
+        {
+            list.Loaded += (sender, e) =>
+            {
+                ScrollViewer viewer = Func.FindVisualChild<ScrollViewer>(list);
+                if (viewer != null)
+                {
+                    viewer.ViewChanged += (s, args) =>
+                    {
+                        if (!args.IsIntermediate && viewer.HorizontalOffset >= viewer.ScrollableWidth - 10)
+                        {
+                            loadMore();
+                        }
+                    };
+                }
+            };
         }
 
         private void WindowSizeChanged(object sender, WindowSizeChangedEventArgs e)

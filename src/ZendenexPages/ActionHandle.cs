@@ -64,7 +64,7 @@ namespace SyviDex.ZendenexPages
                     break;
                 case ActionItem.ActionTypes.PageSkip1:
                     // UIControl picks the list layout; any unlisted value falls back to
-                    // CListCataPage, the same page as 4 and 5.
+                    // SplitPage, the same page as 4 and 5.
                     switch (actionitem.UIControl)
                     {
                         case 0:
@@ -73,7 +73,7 @@ namespace SyviDex.ZendenexPages
                             break;
                         case 4:
                         case 5:
-                            navType = typeof(CListCataPage);
+                            navType = typeof(SplitPage);
                             break;
                         case 1:
                         case 3:
@@ -83,7 +83,7 @@ namespace SyviDex.ZendenexPages
                             navType = typeof(ListBigImagePage);
                             break;
                         default:
-                            navType = typeof(CListCataPage);
+                            navType = typeof(SplitPage);
                             break;
                     }
                     outParam = actionitem;

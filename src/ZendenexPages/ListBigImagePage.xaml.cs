@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
+using SyviDex.Common;
+using SyviDex.DataModel;
+
+namespace SyviDex.ZendenexPages
+{
+    /// <summary>
+    /// 大图列表（UIControl 2）：一次一项，翻到最后一项时载入下一页
+    /// </summary>
+    public sealed partial class ListBigImagePage : LayoutAwarePage
+    {
+        private readonly ZendenexDataSource source = new ZendenexDataSource();
+        private ActionItem actionItem;
+        private int page;
+        private int loaded;
+        private bool loading;
+
+        public ListBigImagePage()
+        {
+            this.InitializeComponent();
+        }
+
+        protected override void LoadState(Object navigationParameter, Dictionary<String, Object> pageState)
+        {
+            actionItem = (ActionItem)navigationParameter;
+            pageTitle.Text = actionItem.ActionName ?? "";
+            Load(1);
+        }
+
+        private async void Load(int nextPage)
+        {
+            loading = true;
+            progressBar.Visibility = Visibility.Visible;
+            // 每次返回同一个集合，新的一页追加在后面，所以只绑定一次
+            IEnumerable<ZendenexDataItem> items = await source.ActionItem(actionItem, 800, nextPage);
+            if (nextPage == 1)
+            {
+                this.DefaultViewModel["Items"] = items;
+            }
+            progressBar.Visibility = Visibility.Collapsed;
+            if (source.IsOK)
+            {
+                page = nextPage;
+                loaded += source.NewListInfo.CItems == null ? 0 : source.NewListInfo.CItems.Count;
+            }
+            else
+            {
+                ShowMessage(source.ReturnCode);
+            }
+            loading = false;
+        }
+
+        private void LoadMore()
+        {
+            PageInfo info = source.NewListInfo.PageInfo;
+            if (!loading && info != null && loaded < info.TotalCounts)
+            {
+                Load(page + 1);
+            }
+        }
+
+        private void ItemView_ItemClick(object sender, ItemClickEventArgs e)
+        {
+            RouteItem(((ZendenexDataItem)e.ClickedItem).Item);
+        }
+
+        private void flipView_Tapped(object sender, Windows.UI.Xaml.Input.TappedRoutedEventArgs e)
+        {
+            ZendenexDataItem item = flipView.SelectedItem as ZendenexDataItem;
+            if (item != null)
+            {
+                RouteItem(item.Item);
+            }
+        }
+
+        private void flipView_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (flipView.Items.Count > 0 && flipView.SelectedIndex == flipView.Items.Count - 1)
+            {
+                LoadMore();
+            }
+        }
+    }
+}
