@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Windows.Foundation.Collections;
 using Windows.UI.Popups;
 using Windows.UI.Core;
@@ -7,7 +8,9 @@ using Windows.UI.ViewManagement;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Navigation;
+using SyviDex.DataModel;
 using SyviDex.ZendenexPages;
+using SyviDex.ZendenexPages.Others;
 
 namespace SyviDex.Common
 {
@@ -99,6 +102,48 @@ namespace SyviDex.Common
                 }
             };
             await actionHandle.Navigate(item);
+        }
+
+        /// <summary>
+        /// 点击元素时按它的 Tag（行动项）打开页面；可用作 Click 或 Tapped 的处理程序
+        /// </summary>
+        protected void RouteTag(object sender, object e)
+        {
+            object tag = ((FrameworkElement)sender).Tag;
+            if (tag != null)
+            {
+                RouteItem(tag);
+            }
+        }
+
+        /// <summary>
+        /// 点击图片时用大图查看页面打开它的 Tag（一个图片地址或地址列表）
+        /// </summary>
+        protected void OpenPicture(object sender, object e)
+        {
+            object tag = ((FrameworkElement)sender).Tag;
+            if (tag != null && tag.ToString() != "")
+            {
+                this.Frame.Navigate(typeof(ImageViewerPage), tag as List<string> ?? new List<string> { tag.ToString() });
+            }
+        }
+
+        /// <summary>
+        /// 内容页的载入：取内容，标题为应答的 Title（没有时为行动项名称），应答的行动项放进应用栏；失败时提示
+        /// </summary>
+        protected async Task<ContentShow> LoadContent(ActionItem actionItem, double picWidth, TextBlock pageTitle, ProgressBar progressBar, Panel actionPanel)
+        {
+            ZendenexDataSource source = new ZendenexDataSource();
+            ContentShow content = await source.ZendenexShow(actionItem, picWidth, 1);
+            progressBar.Visibility = Visibility.Collapsed;
+            pageTitle.Text = source.Title ?? actionItem.ActionName ?? "";
+            if (!source.IsOK || content == null)
+            {
+                ShowMessage(source.ReturnCode);
+                return null;
+            }
+            AppBarIcon.SetActionButtons(actionPanel, content.ActionItems, RouteTag);
+            return content;
         }
 
         /// <summary>
