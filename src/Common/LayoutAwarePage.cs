@@ -20,10 +20,15 @@ namespace SyviDex.Common
     [Windows.Foundation.Metadata.WebHostHidden]
     public class LayoutAwarePage : Page
     {
-        private readonly IObservableMap<String, Object> _defaultViewModel = new PropertySet();
+        /// <summary>
+        /// 页面 DataContext 绑定的视图模型（依赖属性，绑定能看到它）
+        /// </summary>
+        public static readonly DependencyProperty DefaultViewModelProperty =
+            DependencyProperty.Register("DefaultViewModel", typeof(IObservableMap<String, Object>), typeof(LayoutAwarePage), null);
 
         public LayoutAwarePage()
         {
+            this.SetValue(DefaultViewModelProperty, new PropertySet());
             // 页面载入后按窗口大小切换视图状态，卸载后不再跟随
             this.Loaded += (sender, e) =>
             {
@@ -36,12 +41,9 @@ namespace SyviDex.Common
             };
         }
 
-        /// <summary>
-        /// 页面 DataContext 绑定的视图模型
-        /// </summary>
         protected IObservableMap<String, Object> DefaultViewModel
         {
-            get { return _defaultViewModel; }
+            get { return (IObservableMap<String, Object>)this.GetValue(DefaultViewModelProperty); }
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
