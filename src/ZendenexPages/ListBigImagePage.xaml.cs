@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using SyviDex.Common;
@@ -14,51 +15,28 @@ namespace SyviDex.ZendenexPages
     {
         private readonly ZendenexDataSource source = new ZendenexDataSource();
         private ActionItem actionItem;
-        private int page;
-        private int loaded;
-        private bool loading;
+        private readonly ListPager pager;
 
         public ListBigImagePage()
         {
             this.InitializeComponent();
+            pager = new ListPager(source, progressBar, LoadPage, ShowMessage);
         }
 
         protected override void LoadState(Object navigationParameter, Dictionary<String, Object> pageState)
         {
             actionItem = (ActionItem)navigationParameter;
             pageTitle.Text = actionItem.ActionName ?? "";
-            Load(1);
+            pager.Load(1);
         }
 
-        private async void Load(int nextPage)
+        private async Task LoadPage(int page)
         {
-            loading = true;
-            progressBar.Visibility = Visibility.Visible;
             // 每次返回同一个集合，新的一页追加在后面，所以只绑定一次
-            IEnumerable<ZendenexDataItem> items = await source.ActionItem(actionItem, 800, nextPage);
-            if (nextPage == 1)
+            IEnumerable<ZendenexDataItem> items = await source.ActionItem(actionItem, 800, page);
+            if (page == 1)
             {
                 this.DefaultViewModel["Items"] = items;
-            }
-            progressBar.Visibility = Visibility.Collapsed;
-            if (source.IsOK)
-            {
-                page = nextPage;
-                loaded += source.NewListInfo.CItems == null ? 0 : source.NewListInfo.CItems.Count;
-            }
-            else
-            {
-                ShowMessage(source.ReturnCode);
-            }
-            loading = false;
-        }
-
-        private void LoadMore()
-        {
-            PageInfo info = source.NewListInfo.PageInfo;
-            if (!loading && info != null && loaded < info.TotalCounts)
-            {
-                Load(page + 1);
             }
         }
 
@@ -80,7 +58,7 @@ namespace SyviDex.ZendenexPages
         {
             if (flipView.Items.Count > 0 && flipView.SelectedIndex == flipView.Items.Count - 1)
             {
-                LoadMore();
+                pager.LoadMore();
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using SyviDex.Common;
@@ -14,14 +15,13 @@ namespace SyviDex.ZendenexPages
     {
         private readonly ZendenexDataSource source = new ZendenexDataSource();
         private ActionItem actionItem;
-        private int page;
-        private int loaded;
-        private bool loading;
+        private readonly ListPager pager;
 
         public ListGroupedItemsPage()
         {
             this.InitializeComponent();
-            WhenScrolledToEnd(itemGridView, LoadMore);
+            pager = new ListPager(source, progressBar, LoadPage, ShowMessage);
+            WhenScrolledToEnd(itemGridView, pager.LoadMore);
         }
 
         protected override void LoadState(Object navigationParameter, Dictionary<String, Object> pageState)
@@ -30,35 +30,13 @@ namespace SyviDex.ZendenexPages
             pageTitle.Text = actionItem.ActionName ?? "";
             this.DefaultViewModel["Groups"] = source.AllGroups;
             this.DefaultViewModel["Catalogs"] = source.AllItems;
-            Load(1);
+            pager.Load(1);
         }
 
-        private async void Load(int nextPage)
+        // 新的卡片分组追加到 AllGroups，分类在 AllItems
+        private Task LoadPage(int page)
         {
-            loading = true;
-            progressBar.Visibility = Visibility.Visible;
-            // 新的卡片分组追加到 AllGroups，分类在 AllItems
-            await source.GetGroupByActionItem(actionItem, 470, nextPage);
-            progressBar.Visibility = Visibility.Collapsed;
-            if (source.IsOK)
-            {
-                page = nextPage;
-                loaded += source.NewListInfo.CItems == null ? 0 : source.NewListInfo.CItems.Count;
-            }
-            else
-            {
-                ShowMessage(source.ReturnCode);
-            }
-            loading = false;
-        }
-
-        private void LoadMore()
-        {
-            PageInfo info = source.NewListInfo.PageInfo;
-            if (!loading && info != null && loaded < info.TotalCounts)
-            {
-                Load(page + 1);
-            }
+            return source.GetGroupByActionItem(actionItem, 470, page);
         }
 
         private void ItemView_ItemClick(object sender, ItemClickEventArgs e)
