@@ -76,11 +76,6 @@ namespace SyviDex
             progressBar.Visibility = Visibility.Collapsed;
         }
 
-        private void Refresh_Click(object sender, RoutedEventArgs e)
-        {
-            Load();
-        }
-
         /// <summary>
         /// 点击磁贴（轮播和翻转磁贴自己处理点击，没有 Item）
         /// </summary>
@@ -96,6 +91,11 @@ namespace SyviDex
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
             base.OnNavigatedTo(e);
+            // LoadState 可能已转到 LaunchPage：此时本页已离开，不再订阅
+            if (this.Frame.Content != (object)this)
+            {
+                return;
+            }
             SettingsPane.GetForCurrentView().CommandsRequested += Main_CommandsRequested;
             ShareHelp.AddShare();
         }
@@ -118,6 +118,7 @@ namespace SyviDex
             else
             {
                 AddSettingsCommand(args, "用户信息", () => new UserInfo());
+                AddSettingsCommand(args, "切换用户", () => new ToggleLogin());
             }
             AddSettingsCommand(args, "修改密码", () => new EditPassword());
             AddSettingsCommand(args, "修改用户名", () => new EditUserName());
