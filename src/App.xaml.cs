@@ -34,6 +34,7 @@ namespace SyviDex
         public App()
         {
             this.InitializeComponent();
+            ListBGSolidColorBrush = new SolidColorBrush((Windows.UI.Color)this.Resources["AppTileBGColor"]);
 
             this.Suspending += OnSuspending;
         }
