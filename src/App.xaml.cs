@@ -140,9 +140,13 @@ namespace SyviDex
                             // so a malformed link simply opens the start page.
                             ActionItem ai = serializer.ReadObject(jsMs) as ActionItem;
 
-                            // Not awaited, so the code below runs and may replace the window
-                            // content before the action finishes navigating.
+                            // Not awaited. On a cold start ActiveActionItem has already put its own
+                            // frame in the window, so the start page below must not replace it.
                             ActiveActionItem(args, ai);
+                            if (args.PreviousExecutionState != ApplicationExecutionState.Running)
+                            {
+                                return;
+                            }
                         }
                         catch
                         {
@@ -185,13 +189,19 @@ namespace SyviDex
             }
             else
             {
-                // This frame is registered but never placed in the window; DoneHandle navigates
-                // whatever frame is current.
+                // The new frame is placed in the window first, so DoneHandle navigates it; an
+                // action that opens no page leaves it at the start page.
                 Frame rootFrame = new Frame();
                 Common.SuspensionManager.RegisterFrame(rootFrame, "AppFrame");
+                Window.Current.Content = rootFrame;
+                Window.Current.Activate();
                 ActionHandle actionHandle = new ActionHandle();
                 actionHandle.DoneHandle += actionHandle_DoneHandle;
                 await actionHandle.Navigate(ai);
+                if (rootFrame.Content == null)
+                {
+                    rootFrame.Navigate(typeof(LaunchPage), args.Uri);
+                }
             }
         }
 
