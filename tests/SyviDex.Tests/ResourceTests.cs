@@ -62,6 +62,19 @@ namespace SyviDex.Tests
         }
 
         [Fact]
+        public void EveryUidWhoseMarkupGivesNoTextHasAString()
+        {
+            string strings = File.ReadAllText(Path.Combine(Src, "Strings", "zh-CN", "Resources.resw"));
+            var missing = Files("*.xaml")
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), "<[^>]*x:Uid=\"([^\"]+)\"[^>]*>"))
+                .Where(m => !Regex.IsMatch(m.Value, "\\s(Text|Content)="))
+                .Select(m => m.Groups[1].Value)
+                .Where(uid => !strings.Contains("name=\"" + uid + "."))
+                .ToList();
+            Assert.Empty(missing);
+        }
+
+        [Fact]
         public void EveryPackagedFileTheAppNamesExists()
         {
             var missing = Files("*.cs").Concat(Files("*.xaml"))
