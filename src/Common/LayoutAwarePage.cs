@@ -98,7 +98,7 @@ namespace SyviDex.Common
             ActionHandle actionHandle = new ActionHandle();
             actionHandle.DoneHandle += (navType, outParam, isNav) =>
             {
-                if (isNav)
+                if (isNav && navType != null)
                 {
                     this.Frame.Navigate(navType, outParam);
                 }
