@@ -225,6 +225,11 @@ namespace SyviDex.ZendenexPages
                 LItem ltem = item as LItem;
                 await DoNavigate(ltem.ActionItems[0]);
             }
+            else if (item.GetType() == typeof(WeiboTimelineItem))
+            {
+                // A timeline post follows its own action.
+                await DoNavigate((item as WeiboTimelineItem).ActionItem);
+            }
             // Always returns false; results arrive only through DoneHandle.
             return false;
         }

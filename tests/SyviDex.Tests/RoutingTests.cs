@@ -68,6 +68,7 @@ namespace SyviDex.Tests
                 new CItem { ActionItems = new List<ActionItem> { first, Action(1, 0) } },
                 new LItem { ActionItems = new List<ActionItem> { first, Action(1, 0) } },
                 new MItem { Title = "菜单", ActionItems = new List<ActionItem> { first } },
+                new WeiboTimelineItem { ActionItem = first },
             };
             foreach (object item in items)
             {
