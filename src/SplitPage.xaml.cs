@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Windows.ApplicationModel.DataTransfer;
 using Windows.Storage;
 using Windows.UI.ViewManagement;
@@ -29,6 +30,8 @@ namespace SyviDex
         private ActionItem currentActionItem;
         private ScrollViewer svListView;
         private ActionItem _actionitem;
+        private ListPager pager;
+        private ZendenexDataSource source;
 
         public SplitPage()
         {
@@ -38,18 +41,28 @@ namespace SyviDex
         /// <summary>
         /// 参数是列表的行动项：载入内容列表和分类
         /// </summary>
-        protected override async void LoadState(Object navigationParameter, Dictionary<String, Object> pageState)
+        protected override void LoadState(Object navigationParameter, Dictionary<String, Object> pageState)
         {
             // 复制一份：分类参数会追加到 _actionitem 上，磁贴自己的行动项不变
             _actionitem = ((ActionItem)navigationParameter).Copy();
             pageTitle.Text = _actionitem.ActionName ?? "";
-            ZendenexDataSource src = new ZendenexDataSource();
-            this.DefaultViewModel["Items"] = await src.ActionItem(_actionitem, 130, 1);
-            progressBar.Visibility = Windows.UI.Xaml.Visibility.Collapsed;
-            if (!src.IsOK)
-            {
-                ShowMessage(src.ReturnCode);
-            }
+            LoadList();
+        }
+
+        /// <summary>
+        /// 按 _actionitem 重新载入列表的第一页，之后滚动到末尾时翻页
+        /// </summary>
+        private void LoadList()
+        {
+            source = new ZendenexDataSource();
+            pager = new ListPager(source, progressBar, LoadPage, ShowMessage);
+            this.DefaultViewModel["Items"] = source.AllItems;
+            pager.Load(1);
+        }
+
+        private Task LoadPage(int page)
+        {
+            return source.ActionItem(_actionitem, 130, page);
         }
 
         /// <summary>
@@ -69,15 +82,19 @@ namespace SyviDex
         }
 
         /// <summary>
-        /// 列表滚动时读取滚动位置
+        /// 列表（纵向）滚动到末尾时载入下一页
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         void ScrollView_ViewChanged(object sender, ScrollViewerViewChangedEventArgs e)
         {
             ScrollViewer scrollViewer = sender as ScrollViewer;
-            double scroable=scrollViewer.ScrollableWidth;
-            double scroHorizontal=scrollViewer.HorizontalOffset;
+            double scroable=scrollViewer.ScrollableHeight;
+            double scroVertical=scrollViewer.VerticalOffset;
+            if (!e.IsIntermediate && scroVertical >= scroable - 10)
+            {
+                pager.LoadMore();
+            }
         }
 
         // 订阅、取消订阅分享
@@ -295,8 +312,7 @@ namespace SyviDex
                 // Each menu pick appends its parameter to the shared _actionitem. Parameters
                 // therefore add up across picks, and the list is reloaded with the combined value.
                 _actionitem.ActionParam += l_part.ActionParam;
-                var menulst = await new ZendenexDataSource().ActionItem(_actionitem, 250, 1);
-                this.DefaultViewModel["Items"] = menulst;
+                LoadList();
             }
             // The content progress bar is hidden on every path that reaches the end of the
             // handler, including the list-reload branches.
