@@ -27,7 +27,19 @@ namespace SyviDex.ZendenexPages
             ContentShow content = await LoadContent(actionItem, 800, pageTitle, progressBar, ActionPanel);
             if (content != null && content.CObject != null)
             {
-                contentRoot.DataContext = content.CObject.ForumPostItem;
+                ForumPostItem post = content.CObject.ForumPostItem;
+                if (post != null && post.Details != null)
+                {
+                    // 没有头像的楼层显示 ErrorAvatar；头像载入失败的由 Avatar_ImageFailed 换
+                    foreach (Detail detail in post.Details)
+                    {
+                        if (string.IsNullOrEmpty(detail.Avatar))
+                        {
+                            detail.Avatar = detail.ErrorAvatar;
+                        }
+                    }
+                }
+                contentRoot.DataContext = post;
             }
         }
 
