@@ -220,15 +220,8 @@ namespace SyviDex.Common
                     {
                         bitmapImage.SetSource(stream);
                     }
-
-                    if (bitmapImage.UriSource != null)
-                    {
-                        return bitmapImage;
-                    }
-                    else
-                    {
-                        return null;
-                    }
+                    // SetSource leaves UriSource null: a file that was read is the cached picture.
+                    return bitmapImage;
                 }
                 else
                 {

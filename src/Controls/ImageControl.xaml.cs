@@ -244,11 +244,11 @@ namespace SyviDex.Controls
                 {
                     if (image.CallCache)
                     {
-                        BitmapImage cacheImage = await StorageHelp.ReadStorageImage(imageName, false);
+                        BitmapImage cacheImage = await StorageHelp.ReadStorageImage(imageName, true);
                         // 读取缓存图片，存在则直接读取，不存在则开启Web访问
                         if (cacheImage != null)
                         {
-                            loadedImage = await StorageHelp.ReadStorageImage(imageName, false);
+                            loadedImage = await StorageHelp.ReadStorageImage(imageName, true);
                             image.useCacheImage = true;
                         }
                         else
@@ -299,11 +299,11 @@ namespace SyviDex.Controls
                 {
                     if (image.CallCache)
                     {
-                        BitmapImage cacheImage = await StorageHelp.ReadStorageImage(imageName, false);
+                        BitmapImage cacheImage = await StorageHelp.ReadStorageImage(imageName, true);
                         // 读取缓存图片，存在则直接读取，不存在则开启Web访问
                         if (cacheImage != null)
                         {
-                            loadedImage = await StorageHelp.ReadStorageImage(imageName, false);
+                            loadedImage = await StorageHelp.ReadStorageImage(imageName, true);
                             image.useCacheImage = true;
                         }
                         else
