@@ -13,11 +13,14 @@ var shares = new List<JsonObject>();
 string Key(HttpRequest r) => $"{r.Query["zid"]}/{r.Query["actionid"]}/{r.Query["sourceid"]}";
 JsonObject? Find(string section, string key) => data[section]?[key]?.DeepClone().AsObject();
 
-// Every reply carries its status (Status 1 success, 3 error); "~/" in the data is this server's address.
+// Every "~/" in the data, also inside a list of addresses, is this server's address.
+IResult Json(HttpRequest r, JsonNode body) => Results.Text(body.ToJsonString().Replace("~/", $"{r.Scheme}://{r.Host}/"), "application/json; charset=utf-8");
+
+// Every reply carries its status (Status 1 success, 3 error).
 IResult Reply(HttpRequest r, JsonObject body, int status = 1, string returnCode = "成功", bool noRetry = false, string statusName = "StatusInfo")
 {
     body[statusName] = new JsonObject { ["Status"] = status, ["ReturnCode"] = returnCode, ["NoRetry"] = noRetry };
-    return Results.Text(body.ToJsonString().Replace("\"~/", $"\"{r.Scheme}://{r.Host}/"), "application/json; charset=utf-8");
+    return Json(r, body);
 }
 
 IResult Error(HttpRequest r, string reason, bool noRetry = true) => Reply(r, new JsonObject(), 3, reason, noRetry);
@@ -107,11 +110,11 @@ app.MapGet("/api/zactionitem", (HttpRequest r) =>
     return action == null ? Error(r, "没有找到这个行动项") : Reply(r, new JsonObject { ["ActionItem"] = action });
 });
 
-// The reply is a plain Item without a status; an unknown zid is not found.
+// The reply is the home layout's tile of that zid, a plain Item without a status; an unknown zid is not found.
 app.MapGet("/api/ziditems", (HttpRequest r) =>
 {
-    JsonObject? item = Find("items", r.Query["zid"].ToString());
-    return item == null ? Results.NotFound() : Results.Text(item.ToJsonString().Replace("\"~/", $"\"{r.Scheme}://{r.Host}/"), "application/json; charset=utf-8");
+    JsonNode? item = data["zidList"]!["Items"]!.AsArray().FirstOrDefault(i => i!["ZID"]!.ToString() == r.Query["zid"]);
+    return item == null ? Results.NotFound() : Json(r, item);
 });
 
 app.MapGet("/api/userregauto", (HttpRequest r) =>
