@@ -52,12 +52,13 @@ app.MapGet("/api/list", (HttpRequest r) =>
         return Error(r, "没有找到这个列表");
     }
     IEnumerable<JsonNode?> items = list["CItems"]?.AsArray().ToList() ?? new List<JsonNode?>();
-    string keyword = r.Query["keyword"].ToString();
+    // A repeated parameter (a second category picked) counts by its last value.
+    string keyword = r.Query["keyword"].LastOrDefault() ?? "";
     if (keyword != "")
     {
         items = items.Where(i => ((string?)i!["Title"] ?? "").Contains(keyword, StringComparison.OrdinalIgnoreCase));
     }
-    string cata = r.Query["cata"].ToString();
+    string cata = r.Query["cata"].LastOrDefault() ?? "";
     if (cata != "")
     {
         items = items.Where(i => (string?)i!["cata"] == cata);
