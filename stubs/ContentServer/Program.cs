@@ -209,10 +209,11 @@ app.MapGet("/share/{id:int}", (int id) =>
     }
 });
 
-// Pictures named in the data: a plain bitmap whose colour follows its name.
+// Pictures named in the data: a plain bitmap whose colour follows its name. Its rows of 160 pixels
+// are 480 bytes, a multiple of 4, so they need no padding.
 app.MapGet("/img/{name}", (string name) =>
 {
-    const int size = 150;
+    const int size = 160;
     int colour = name.Aggregate(17, (h, c) => h * 31 + c) & 0xFFFFFF;
     byte[] bmp = new byte[54 + size * size * 3];
     BitConverter.GetBytes((short)0x4D42).CopyTo(bmp, 0);
