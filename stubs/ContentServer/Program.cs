@@ -209,6 +209,14 @@ app.MapGet("/share/{id:int}", (int id) =>
     }
 });
 
+// The image proxy that the app fetches pictures through (either spelling of the path: routes ignore case).
+// A proxy address can stand unencoded before the picture's, so the last "u" names the picture.
+app.MapGet("/utility/imageshow.ashx", (HttpRequest r) =>
+{
+    string? picture = r.Query["u"].LastOrDefault();
+    return string.IsNullOrEmpty(picture) ? Results.NotFound() : Results.Redirect(picture);
+});
+
 // Pictures named in the data: a plain bitmap whose colour follows its name. Its rows of 160 pixels
 // are 480 bytes, a multiple of 4, so they need no padding.
 app.MapGet("/img/{name}", (string name) =>
