@@ -189,29 +189,27 @@ namespace SyviDex
             }
             else
             {
-                // The new frame is placed in the window first, so DoneHandle navigates it; an
-                // action that opens no page leaves it at the start page.
+                // The new frame is placed in the window at the home page first, so DoneHandle opens
+                // the action's page on top of it and back leads home; an action that opens no page
+                // leaves the user at the home page.
                 Frame rootFrame = new Frame();
                 Common.SuspensionManager.RegisterFrame(rootFrame, "AppFrame");
                 Window.Current.Content = rootFrame;
+                rootFrame.Navigate(typeof(Main));
                 Window.Current.Activate();
                 ActionHandle actionHandle = new ActionHandle();
                 actionHandle.DoneHandle += actionHandle_DoneHandle;
                 await actionHandle.Navigate(ai);
-                if (rootFrame.Content == null)
-                {
-                    rootFrame.Navigate(typeof(LaunchPage), args.Uri);
-                }
             }
         }
 
         /// <summary>
         /// Called by ActionHandle when it finishes; navigation happens only when IsNav is true and
-        /// assumes the window content is a Frame.
+        /// there is a page type, and assumes the window content is a Frame.
         /// </summary>
         void actionHandle_DoneHandle(Type NavType, Object OutParam, bool IsNav)
         {
-            if (IsNav)
+            if (IsNav && NavType != null)
             {
                 ((Frame)Window.Current.Content).Navigate(NavType, OutParam);
                 Window.Current.Activate();
