@@ -56,11 +56,10 @@ namespace SyviDex.Common
                 iconFlag = "下一页";     
             }
 
-            // This also matches a caption containing "取消收藏", which then becomes "收藏" and never
-            // reaches the "取消收藏" case.
+            // A caption containing "取消收藏" keeps that keyword, so it reaches the "取消收藏" case.
             if (btnName.IndexOf("收藏") != -1)
             {
-                iconFlag = "收藏";
+                iconFlag = btnName.IndexOf("取消收藏") != -1 ? "取消收藏" : "收藏";
             }
 
             if (btnName.IndexOf("排序") != -1)

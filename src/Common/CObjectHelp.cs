@@ -1,3 +1,4 @@
+using System;
 using SyviDex.DataModel;
 
 namespace SyviDex.Common
@@ -23,20 +24,20 @@ namespace SyviDex.Common
                     case 1:
                         if (citem.CObject.TaobaoListItem != null && !string.IsNullOrEmpty(citem.CObject.TaobaoListItem.Picture))
                         {
-                            // The picture address is appended as-is after "u=", without escaping.
-                            result = "http://api.imageproxy.example/utility/imageshow.ashx?ShowOrg=1&u=" + citem.CObject.TaobaoListItem.Picture;
+                            // The picture address is escaped, so its own query stays inside "u=".
+                            result = "http://api.imageproxy.example/utility/imageshow.ashx?ShowOrg=1&u=" + Uri.EscapeDataString(citem.CObject.TaobaoListItem.Picture);
                         }
                         break;
                     case 2:
                         if (citem.CObject.WeiboTimelineItem != null && !string.IsNullOrEmpty(citem.CObject.WeiboTimelineItem.Picture))
                         {
-                            result = "http://api.imageproxy.example/utility/imageshow.ashx?ShowOrg=1&u=" + citem.CObject.WeiboTimelineItem.Picture;
+                            result = "http://api.imageproxy.example/utility/imageshow.ashx?ShowOrg=1&u=" + Uri.EscapeDataString(citem.CObject.WeiboTimelineItem.Picture);
                         }
                         break;
                     case 3:
                         if (citem.CObject.ForumPostListItem != null && !string.IsNullOrEmpty(citem.CObject.ForumPostListItem.Picture))
                         {
-                            result = "http://api.imageproxy.example/utility/imageshow.ashx?ShowOrg=1&u=" + citem.CObject.ForumPostListItem.Picture;
+                            result = "http://api.imageproxy.example/utility/imageshow.ashx?ShowOrg=1&u=" + Uri.EscapeDataString(citem.CObject.ForumPostListItem.Picture);
                         }
                         break;
                 }

@@ -171,8 +171,9 @@ namespace SyviDex.Common
                         using (HttpClient http2 = new HttpClient(ch))
                         {
                             HttpResponseMessage message = await http2.GetAsync(Md5Urlstr + imageUrl);
-                            // The file is only created after the response arrives, so a failed
-                            // request leaves no empty file behind.
+                            // An error status throws into the catch below, and the file is only
+                            // created after a good response, so a failed request caches nothing.
+                            message.EnsureSuccessStatusCode();
                             file = await rootFolder.CreateFileAsync(imagename, CreationCollisionOption.ReplaceExisting);
                             //创建输出流
                             using (IRandomAccessStream ras = await file.OpenAsync(FileAccessMode.ReadWrite))

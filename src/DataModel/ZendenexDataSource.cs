@@ -205,7 +205,7 @@ namespace SyviDex.DataModel
                             // and take their content from it. Type 3 expands into several content
                             // tiles and skips the normal tile. Type 4 only swaps in the first
                             // item's picture before the normal tile is built.
-                            if (((item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == 1)) && ((tileType == 3) || (tileType == 4)))
+                            if (((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == 1)) && ((tileType == 3) || (tileType == 4)))
                             {
                                 ActionItem ai = item2.ActionItems[0];
                                 obj = await GetApiContent(string.Format(ZendenexAPI.LIST, ai.ZID, ai.ActionID, ai.SourceID, ai.ActionParam), ZendenexAPI.APIType.ContentList);
@@ -325,7 +325,7 @@ namespace SyviDex.DataModel
                                     }
                                 }
                             }
-                            else if ((item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == 1) && (tileType == 7))
+                            else if ((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == 1) && (tileType == 7))
                             {
                                 ActionItem item6 = item2.ActionItems[0];
                                 group2.Item = item2;
@@ -341,7 +341,7 @@ namespace SyviDex.DataModel
                                 group2.Items.Add(item7);
                                 continue;
                             }
-                            else if ((item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == 1) && (tileType == 8))
+                            else if ((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == 1) && (tileType == 8))
                             {
                                 ActionItem item8 = item2.ActionItems[0];
                                 group2.Item = item2;
@@ -649,7 +649,7 @@ namespace SyviDex.DataModel
                 {
                     uriPrefix = CObjectHelp.GetCItemPicture(item2);
                 }
-                ZendenexDataItem item = new ZendenexDataItem(item2, item2.Title.Trim(), item2.Summary.Trim(), uriPrefix, "", "", zendenexDG, listInfo, itemIndex++, (item2.CObject != null) ? item2.CObject.CType : 0, actionitem.UIControl, IsImg, (long)0, (long)0)
+                ZendenexDataItem item = new ZendenexDataItem(item2, item2.Title.Trim(), (item2.Summary != null) ? item2.Summary.Trim() : "", uriPrefix, "", "", zendenexDG, listInfo, itemIndex++, (item2.CObject != null) ? item2.CObject.CType : 0, actionitem.UIControl, IsImg, (long)0, (long)0)
                 {
                     TileBGColor = App.ListBGSolidColorBrush,
                 };
@@ -976,7 +976,12 @@ namespace SyviDex.DataModel
                             ZendenexDataItem itemi = new ZendenexDataItem(item3, item3.CataName, "", imgpath, "", "", zendenexDG, listInfo, itemIndex++, (int)0, (int)0, false, (long)0, (long)0);
                             this._allItems.Add(itemi);
                         }
-                        _allGroups.Add(zendenexDG);
+                        // The last card group is already added above; without content items
+                        // there is no card group to add.
+                        if (zendenexDG != null && !_allGroups.Contains(zendenexDG))
+                        {
+                            _allGroups.Add(zendenexDG);
+                        }
                     }
 
                     this._listInfo = listInfo;

@@ -90,18 +90,18 @@ namespace SyviDex.Selector
                         else
                         {
 
-                            // IsNullOrEmpty treats a whitespace-only subtitle as present, so such
-                            // an item gets NoImg here. The default branch trims first and sends
-                            // the same item to NoComment.
-                            if (!string.IsNullOrEmpty(CItem.Subtitle))
+                            // An item with an image skips this no-image card. IsNullOrEmpty treats
+                            // a whitespace-only subtitle as present, so such an item gets NoImg
+                            // here. The default branch trims first and sends it to NoComment.
+                            if (!string.IsNullOrEmpty(CItem.Subtitle) && !CItem.HasImage)
                             {
                                 return Application.Current.Resources["Standard250x250ItemTemplate_NoImg"] as DataTemplate;
                             }
                             else
                             {
                                 // This is an exact type match, so a subclass of LItem does not
-                                // count here. It is only reached when there is no subtitle; an
-                                // LItem with a subtitle already got the NoImg template above.
+                                // count here. It is only reached when there is no subtitle or an
+                                // image; an LItem with only a subtitle got the NoImg template above.
                                 if (CItem.Item.GetType() == typeof(LItem))
                                 {
                                     return Application.Current.Resources["Standard120x120ItemTemplate"] as DataTemplate;
