@@ -38,8 +38,9 @@ namespace SyviDex.Controls
             // Whitespace-only text counts as empty, so the warning shows and nothing is sent.
             if (!string.IsNullOrEmpty(this.txtFeed.Text.Trim())){
                 this.txtTip.Text = string.Empty;
-                // Disabling blocks a second submit while the request is awaited. It is re-enabled
-                // only when the service returns a status.
+                // Disabling blocks a second submit while the request is awaited. The button gets
+                // its caption back and is re-enabled once the request has ended, failed or not.
+                object caption = this.btnSubmit.Content;
                 this.btnSubmit.IsEnabled = false;
                 this.btnSubmit.Content = this._ring;
                 
@@ -59,10 +60,18 @@ namespace SyviDex.Controls
                     if (status != null)
                     {
                         this.txtResult.Text = status.ReturnCode;
-                        this.btnSubmit.IsEnabled = true;
+                    }
+                    else
+                    {
+                        this.txtResult.Text = datas.ReturnCode;
                     }
                 }
-                catch{ }                            
+                catch
+                {
+                    this.txtResult.Text = "提交失败，请重试";
+                }
+                this.btnSubmit.Content = caption;
+                this.btnSubmit.IsEnabled = true;
             }
             else
                 this.txtTip.Text = "意见或问题不能为空";

@@ -23,7 +23,7 @@ namespace SyviDex.Controls
 {
     public sealed partial class ImageCarousel : UserControl
     {
-        private static DispatcherTimer timer;
+        private DispatcherTimer timer;
 
         Frame _frame = Window.Current.Content as Frame;
 
@@ -54,8 +54,9 @@ namespace SyviDex.Controls
         {
             ImageCarousel obj = (ImageCarousel)d;
 
-            // An empty or null collection adds no dots and never starts the timer, so the banner
-            // stays blank.
+            // The dots of an earlier Source are cleared. An empty or null collection adds no dots
+            // and never starts the timer, so the banner stays blank.
+            obj.btnContainer.Children.Clear();
             if (obj.Source != null && obj.Source.Count > 0)
             {
                 for (int i = 0; i < obj.Source.Count; i++)
@@ -65,8 +66,6 @@ namespace SyviDex.Controls
                         Margin = new Thickness(5.00),
                         Opacity = 0.50
                     };
-                    // Dots are only added, never cleared, so a second Source value appends another
-                    // set after the first.
                     obj.btnContainer.Children.Add(btn);
                 }
 
@@ -80,9 +79,12 @@ namespace SyviDex.Controls
                     obj.currentImage = obj.firstImg;
                 }
 
-                // timer is created in UserControl_Loaded; if Source is set before Loaded, timer is
-                // still null here.
-                timer.Start();
+                // timer is created in UserControl_Loaded; if Source is set before Loaded, Loaded
+                // starts it.
+                if (obj.timer != null)
+                {
+                    obj.timer.Start();
+                }
             }
         }
 
@@ -210,11 +212,15 @@ namespace SyviDex.Controls
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // The timer is static, so every carousel instance shares the one most recently created
-            // here.
+            // Each carousel has its own timer, created again on every load, since Unloaded
+            // stops the old one; it starts here when Source already has items.
             timer = new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(4000);
             timer.Tick += timer_Tick;
+            if (Source != null && Source.Count > 0)
+            {
+                timer.Start();
+            }
         }
 
         protected override void OnApplyTemplate()
@@ -271,8 +277,11 @@ namespace SyviDex.Controls
 
         private void Grid_Tapped(object sender, TappedRoutedEventArgs e)
         {
-            // Opens the page for the item currently shown.
-            FrameNavigated(_CurrentZendenexDataItem.Item);
+            // Opens the page for the item currently shown, once Source has given one.
+            if (currentZendenexDataItem != null)
+            {
+                FrameNavigated(_CurrentZendenexDataItem.Item);
+            }
         }
 
         private async void FrameNavigated(object item)

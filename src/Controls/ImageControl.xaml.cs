@@ -114,18 +114,18 @@ namespace SyviDex.Controls
 
                 BitmapImage loadedImage = new BitmapImage();
                 CItem item = image.Source as CItem;
-                if (item.cover != null)
-                {
-                    imageURL = item.cover.imgUrl;
-                }
-                else
-                {
-                    imageURL = (item.zpics[0]).imgUrl;
-                }
-                // If hashing throws, an empty BitmapImage is assigned so the old picture is
-                // cleared rather than left showing.
+                // If there is no picture to read or hashing throws, an empty BitmapImage is
+                // assigned so the old picture is cleared rather than left showing.
                 try
                 {
+                    if (item.cover != null)
+                    {
+                        imageURL = item.cover.imgUrl;
+                    }
+                    else
+                    {
+                        imageURL = (item.zpics[0]).imgUrl;
+                    }
                     imageName = Encrypt.MD5(imageURL);
                 }
                 catch (Exception)
@@ -164,12 +164,18 @@ namespace SyviDex.Controls
                         image.useCacheImage = false;
 
                     }
+                    // A load that another Source has overtaken while it awaited the cache is dropped.
+                    if (image.Source != e.NewValue)
+                    {
+                        return;
+                    }
                     image.ImageSource = loadedImage;
                 }
                 catch
                 {
 
                     imageURL = string.Empty;
+                    VisualStateManager.GoToState(image, "Failed", true);
                 }
             }
             else if (image.Source is LItem)
@@ -205,11 +211,17 @@ namespace SyviDex.Controls
                         loadedImage.UriSource = new Uri(imageURL);
                         image.useCacheImage = false;
                     }
+                    // A load that another Source has overtaken while it awaited the cache is dropped.
+                    if (image.Source != e.NewValue)
+                    {
+                        return;
+                    }
                     image.ImageSource = loadedImage;
                 }
                 catch
                 {
                     imageURL = string.Empty;
+                    VisualStateManager.GoToState(image, "Failed", true);
                 }
             }
             else if (image.Source is Item)
@@ -265,11 +277,17 @@ namespace SyviDex.Controls
                         image.useCacheImage = false;
 
                     }
+                    // A load that another Source has overtaken while it awaited the cache is dropped.
+                    if (image.Source != e.NewValue)
+                    {
+                        return;
+                    }
                     image.ImageSource = loadedImage;
                 }
                 catch
                 {
                     imageURL = string.Empty;
+                    VisualStateManager.GoToState(image, "Failed", true);
                 }
             }
             else if (image.Source is ActionItem)
@@ -320,11 +338,17 @@ namespace SyviDex.Controls
                         image.useCacheImage = false;
 
                     }
+                    // A load that another Source has overtaken while it awaited the cache is dropped.
+                    if (image.Source != e.NewValue)
+                    {
+                        return;
+                    }
                     image.ImageSource = loadedImage;
                 }
                 catch
                 {
                     imageURL = string.Empty;
+                    VisualStateManager.GoToState(image, "Failed", true);
                 }
             }
         }
@@ -358,6 +382,10 @@ namespace SyviDex.Controls
             {
                 loadImage.Stretch = Stretch.None;
             }
+            else
+            {
+                loadImage.Stretch = Stretch.Uniform;
+            }
             if (IsFill)
             {
                 loadImage.Stretch = Stretch.UniformToFill;
@@ -370,8 +398,7 @@ namespace SyviDex.Controls
         {
             if (Tag != null)
             {
-                // Once a navigation has started, later taps on this control are ignored; nothing
-                // shown resets the flag.
+                // While an action is being handled, later taps on this control are ignored.
                 if (isLeave)
                     return;
                 if (Tag is Item)
@@ -404,11 +431,12 @@ namespace SyviDex.Controls
         private async void FrameNavigated(Object item)
         {
             // The flag is set before the await so that taps arriving during the navigation are
-            // already blocked.
+            // already blocked, and cleared once the action is handled, navigated or not.
             isLeave = true;
             ZendenexPages.ActionHandle actionHandle = new ZendenexPages.ActionHandle();
             actionHandle.DoneHandle += new ActionHandle.MyDoneHandle(actionHandle_DoneHandle);
             await actionHandle.Navigate(item);
+            isLeave = false;
         }
 
         void actionHandle_DoneHandle(Type NavType, object OutParam, bool IsNav)
@@ -453,6 +481,13 @@ namespace SyviDex.Controls
             {
                 return;
             }
+            // A relative or malformed address shows the failed state.
+            Uri imageUri;
+            if (!Uri.TryCreate(image.ImageURL, UriKind.Absolute, out imageUri))
+            {
+                VisualStateManager.GoToState(image, "Failed", true);
+                return;
+            }
             string imageName = string.Empty;
             BitmapImage loadedImage = new BitmapImage();
             // The MD5 of the URL is the cache file name, so the same URL always maps to the same
@@ -469,15 +504,20 @@ namespace SyviDex.Controls
                 }
                 else
                 {
-                    loadedImage.UriSource = new Uri(image.ImageURL, UriKind.Absolute);
+                    loadedImage.UriSource = imageUri;
                     image.useCacheImage = false;
                     image.SaveImage(imageName, image.ImageURL, false);
                 }
             }
             else
             {
-                loadedImage.UriSource = new Uri(image.ImageURL, UriKind.Absolute);
+                loadedImage.UriSource = imageUri;
                 image.useCacheImage = false;
+            }
+            // A load that another address has overtaken while it awaited the cache is dropped.
+            if (image.ImageURL != (string)e.NewValue)
+            {
+                return;
             }
             image.ImageSource = loadedImage;
         }

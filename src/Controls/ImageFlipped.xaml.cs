@@ -49,8 +49,11 @@ namespace SyviDex.Controls
                 int row = 0;
                 int column = 0;
                 int itemToatl = rowcolumn * rowcolumn2;
-                // SplitGrd adds definitions without clearing existing ones or children, so a
-                // second Source change stacks a new grid and new tiles onto the old ones.
+                // SplitGrd only adds definitions, so the grid and tiles of an earlier Source are
+                // cleared first.
+                obj.main.Children.Clear();
+                obj.main.RowDefinitions.Clear();
+                obj.main.ColumnDefinitions.Clear();
                 SplitGrd(obj.main, rowcolumn, rowcolumn2);
 
                 for (int i = 0; i < obj.Source.Count; i++)
@@ -179,7 +182,7 @@ namespace SyviDex.Controls
             // precedence when it is present.
             if (!string.IsNullOrEmpty(citem.ImgUrl))
             {
-                imgUrl = "http://api.imagehost.example/utility/imageshow.ashx?ShowOrg=1&u=" + citem.ImgUrl;
+                imgUrl = "http://api.imagehost.example/utility/imageshow.ashx?ShowOrg=1&u=" + Uri.EscapeDataString(citem.ImgUrl);
             }
             if (!string.IsNullOrEmpty(CObjectHelp.GetCItemPicture(citem)))
             {

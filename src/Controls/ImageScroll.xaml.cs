@@ -58,6 +58,8 @@ namespace SyviDex.Controls
         {
             // Each tick moves the view 1 px, which works out to roughly 33 px per second.
             timer.Interval = System.TimeSpan.FromMilliseconds(30);//这个设置影响到滚动速度
+            // Detaching first keeps a single Tick handler however often Load runs.
+            timer.Tick -= timer_Tick;
             timer.Tick += new System.EventHandler<object>(timer_Tick);
             timer.Start();
         }
@@ -199,6 +201,16 @@ namespace SyviDex.Controls
             ImageScroll obj = (ImageScroll)d;
             if (obj.Source != null)
             {
+                // A new image starts unsized and unscrolled: the last image's pinned size,
+                // offsets and phase are dropped, and ImageOpened measures it again.
+                obj.timer.Stop();
+                obj.conentImage.Width = obj.conentImage.Height = double.NaN;
+                obj.horizontal = obj.vertical = obj.count = 0;
+                obj.location = 0;
+                obj.isback = false;
+                obj.dx = obj.dy = 1;
+                obj.scroll.ScrollToHorizontalOffset(0);
+                obj.scroll.ScrollToVerticalOffset(0);
                 // Only a BitmapImage is shown. Any other type clears the image.
                 obj.conentImage.Source = obj.Source as BitmapImage;
             }
@@ -248,8 +260,8 @@ namespace SyviDex.Controls
                 {
                     ScrollType = (int)ScrollTypeEnum.ApplyScrollTopOrBottom;
                 }
-                // Load adds a Tick handler each time it runs, so a second ImageOpened doubles the
-                // speed. The picture_error.png set by ImageFailed also raises ImageOpened.
+                // Load keeps a single Tick handler, so a second ImageOpened, such as the one that
+                // picture_error.png set by ImageFailed raises, does not double the speed.
                 Load();
             }
             else
