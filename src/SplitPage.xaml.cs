@@ -220,7 +220,7 @@ namespace SyviDex
             if (item.GetType() == typeof(CItem))   // 当是最终内容时
             {
                 var i_part = (CItem)item;            // 内容项
-                if (i_part.ActionItems.Count > 0 && i_part.ActionItems[0].ActionType == 2)   // 当包含行动项是最终内容时
+                if (i_part.ActionItems.Count > 0 && (i_part.ActionItems[0].ActionType == 2 || i_part.ActionItems[0].ActionType == 10))   // 当包含行动项是最终内容或网址时
                 {
                     progressContentBar.Visibility = Windows.UI.Xaml.Visibility.Visible;
                     // 初始化
@@ -257,6 +257,11 @@ namespace SyviDex
                         currentActionItem = i_part.ActionItems[0];
                         currentUri = null;
                         ContentShow cn = await src.ZendenexShow(i_part.ActionItems[0], 800, 1);
+                        // 载入期间已选了别的项目时，这篇文章不再显示
+                        if (itemListView.SelectedItem != e.AddedItems[0])
+                        {
+                            return;
+                        }
                         // 文章载入完成
                         if (src.IsOK)
                         {

@@ -40,8 +40,9 @@ namespace SyviDex.ZendenexPages
         //用于ActionItem事件
         private async Task<bool> DoNavigate(ActionItem actionitem)
         {
-            // Fields are only assigned by the cases that set them, so unhandled action types and
-            // APISkip report whatever the previous call left behind.
+            // isNav is cleared first, so unhandled action types and APISkip report no navigation
+            // rather than whatever the previous call left behind.
+            isNav = false;
             switch (actionitem.ActionType)
             {
                 case ActionItem.ActionTypes.WebShow:
@@ -138,7 +139,7 @@ namespace SyviDex.ZendenexPages
                             // message may still be showing.
                             message.ShowAsync();
 
-                            if (status.SuggestActionItems != null)
+                            if (status.SuggestActionItems != null && status.SuggestActionItems.Count > 0)
                             {
                                 // Only the first suggested action is passed on, and isNav is not
                                 // set here.
@@ -167,7 +168,7 @@ namespace SyviDex.ZendenexPages
         {
             if (ziditem == null)
                 return true;
-            if (ziditem.ActionItems == null)
+            if (ziditem.ActionItems == null || ziditem.ActionItems.Count == 0)
                 return true;
             // Several actions open GroupedItemsPage so the user can choose one; a single action is
             // followed directly.
@@ -183,7 +184,6 @@ namespace SyviDex.ZendenexPages
             }
             else
             {
-                // An empty ActionItems list makes this index throw.
                 await DoNavigate(ziditem.ActionItems[0]);
             }
             return true;
@@ -217,13 +217,19 @@ namespace SyviDex.ZendenexPages
             {
                 CItem citem = item as CItem;
                 // CItem and LItem always follow their first action, with no grouped page for
-                // several.
-                await DoNavigate(citem.ActionItems[0]);
+                // several; without an action they go nowhere.
+                if (citem.ActionItems.Count > 0)
+                {
+                    await DoNavigate(citem.ActionItems[0]);
+                }
             }
             else if (item.GetType() == typeof(LItem))
             {
                 LItem ltem = item as LItem;
-                await DoNavigate(ltem.ActionItems[0]);
+                if (ltem.ActionItems.Count > 0)
+                {
+                    await DoNavigate(ltem.ActionItems[0]);
+                }
             }
             else if (item.GetType() == typeof(WeiboTimelineItem))
             {

@@ -59,6 +59,18 @@ namespace SyviDex.Tests
         }
 
         [Fact]
+        public async Task ReusedHandleDoesNotRepeatItsLastNavigation()
+        {
+            ActionHandle handle = new ActionHandle();
+            bool isNav = false;
+            handle.DoneHandle += (navType, outParam, nav) => isNav = nav;
+            await handle.Navigate(Action(ActionItem.ActionTypes.PageSkip1, 0));
+            Assert.True(isNav);
+            await handle.Navigate(Action(99, 0));
+            Assert.False(isNav);
+        }
+
+        [Fact]
         public async Task DataItemsFollowTheirFirstAction()
         {
             ActionItem first = Action(ActionItem.ActionTypes.PageSkip2, 4);

@@ -54,9 +54,9 @@ namespace SyviDex.ZendenexPages.Others
                     });
                 }
             }
-            // Appends to the existing title text, so each LoadState call on the same page instance
-            // adds another count; a missing or non-list parameter counts as 0.
-            pageTitle.Text += "        共 " + (urlList != null ? urlList.Count : 0) + " 张图片";
+            // The title is the app name with this call's count; a missing or non-list parameter
+            // counts as 0.
+            pageTitle.Text = Application.Current.Resources["AppName"] + "        共 " + (urlList != null ? urlList.Count : 0) + " 张图片";
         }
         private void LoadContent(IUICommand command)
         {
@@ -83,14 +83,15 @@ namespace SyviDex.ZendenexPages.Others
                     // SelectedIndex picks the picture on screen; with no pictures or no selection
                     // the index is out of range and the catch shows the error dialog.
                     HttpResponseMessage response = await hc.GetAsync(pictureList[LightStoneElement.SelectedIndex].ImageURL);
+                    // An error status is shown by the catch, and nothing is saved.
+                    response.EnsureSuccessStatusCode();
 
                     await KnownFolders.PicturesLibrary.CreateFolderAsync(Application.Current.Resources["AppName"].ToString(), CreationCollisionOption.OpenIfExists);
 
                     // The folder name and file name come from the "AppName" resource, so the file
-                    // lands in the folder created above; the name uses only the current
-                    // millisecond (0–999), and ReplaceExisting overwrites any earlier save that
-                    // hit the same value.
-                    StorageFile save = await KnownFolders.PicturesLibrary.CreateFileAsync(Application.Current.Resources["AppName"] + "\\" + DateTime.Now.Millisecond + ".png", Windows.Storage.CreationCollisionOption.ReplaceExisting);
+                    // lands in the folder created above; the name uses the current millisecond
+                    // (0–999), and GenerateUniqueName keeps any earlier save that hit the same value.
+                    StorageFile save = await KnownFolders.PicturesLibrary.CreateFileAsync(Application.Current.Resources["AppName"] + "\\" + DateTime.Now.Millisecond + ".png", Windows.Storage.CreationCollisionOption.GenerateUniqueName);
 
                     using (IRandomAccessStream iras = await save.OpenAsync(FileAccessMode.ReadWrite))
                     {
