@@ -220,7 +220,7 @@ namespace SyviDex
             if (item.GetType() == typeof(CItem))   // 当是最终内容时
             {
                 var i_part = (CItem)item;            // 内容项
-                if (i_part.ActionItems.Count > 0 && (i_part.ActionItems[0].ActionType == 2 || i_part.ActionItems[0].ActionType == 10))   // 当包含行动项是最终内容或网址时
+                if (i_part.ActionItems.Count > 0 && (i_part.ActionItems[0].ActionType == ActionItem.ActionTypes.ContentPageSkip || i_part.ActionItems[0].ActionType == ActionItem.ActionTypes.WebShow))   // 当包含行动项是最终内容或网址时
                 {
                     progressContentBar.Visibility = Windows.UI.Xaml.Visibility.Visible;
                     // 初始化
@@ -241,7 +241,7 @@ namespace SyviDex
                     itemDetail.ScrollToVerticalOffset(0);
                     itemDetail.ScrollToHorizontalOffset(0);
                     // 点击跳转到详情网址（本地分享时操作）
-                    if (i_part.ActionItems[0].ActionType == 10)
+                    if (i_part.ActionItems[0].ActionType == ActionItem.ActionTypes.WebShow)
                     {
                         webview.Navigate(new Uri(i_part.ActionItems[0].SourceID));
                         itemDetail.Visibility = Windows.UI.Xaml.Visibility.Collapsed;

@@ -47,7 +47,7 @@ namespace SyviDex.Controls
                 try
                 {
                     ActionItem item = new ActionItem();
-                    item.ActionType = 4;
+                    item.ActionType = ActionItem.ActionTypes.APISkip;
                     item.ActionID = 700; //意见反馈
                     item.DefaultAction = true;
                     item.SourceID = "3";

@@ -205,7 +205,7 @@ namespace SyviDex.DataModel
                             // and take their content from it. Type 3 expands into several content
                             // tiles and skips the normal tile. Type 4 only swaps in the first
                             // item's picture before the normal tile is built.
-                            if (((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == 1)) && ((tileType == 3) || (tileType == 4)))
+                            if (((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip)) && ((tileType == 3) || (tileType == 4)))
                             {
                                 ActionItem ai = item2.ActionItems[0];
                                 obj = await GetApiContent(string.Format(ZendenexAPI.LIST, ai.ZID, ai.ActionID, ai.SourceID, ai.ActionParam), ZendenexAPI.APIType.ContentList);
@@ -325,7 +325,7 @@ namespace SyviDex.DataModel
                                     }
                                 }
                             }
-                            else if ((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == 1) && (tileType == 7))
+                            else if ((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip) && (tileType == 7))
                             {
                                 ActionItem item6 = item2.ActionItems[0];
                                 group2.Item = item2;
@@ -341,7 +341,7 @@ namespace SyviDex.DataModel
                                 group2.Items.Add(item7);
                                 continue;
                             }
-                            else if ((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == 1) && (tileType == 8))
+                            else if ((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip) && (tileType == 8))
                             {
                                 ActionItem item8 = item2.ActionItems[0];
                                 group2.Item = item2;
@@ -440,7 +440,7 @@ namespace SyviDex.DataModel
             ZendenexDataGroup dataGroup = new ZendenexDataGroup(null, "", "", "", "", null, 0, 0, 0, false, 0L, 0L);
             foreach (ActionItem actionitem in zidInfoItem.ActionItems)
             {
-                if (actionitem.ActionType == 1)
+                if (actionitem.ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip)
                 {
                     // The error flag is reset before each list request.
                     this._recordError = false;
@@ -701,7 +701,7 @@ namespace SyviDex.DataModel
         {
             // Only list actions (ActionType 1) load content. For any other type, the items
             // collected so far are returned unchanged.
-            if (actionitem.ActionType != 1) return this._allItems;
+            if (actionitem.ActionType != DataModel.ActionItem.ActionTypes.ListPageSkip) return this._allItems;
             // The page size comes from the app resource "PageSize". currentPag selects which page
             // is fetched, and its items are appended to what is already loaded.
             object obj = await GetApiContent(string.Format(ZendenexAPI.LIST, actionitem.ZID, actionitem.ActionID, actionitem.SourceID, actionitem.ActionParam + "&PageSize=" + Application.Current.Resources["PageSize"].ToString() + "&CurrentPage=" + currentPag), ZendenexAPI.APIType.ContentList);
@@ -836,7 +836,7 @@ namespace SyviDex.DataModel
         public async Task<IEnumerable<ZendenexDataGroup>> GetGroupByActionItem(ActionItem actionitem, int ImageSize, int currentPag)
         {
             ZendenexDataGroup dataGroup = new ZendenexDataGroup(null, "", "", "", "", null, 0, 0, 0, false, 0L, 0L);
-            if (actionitem.ActionType == 1)
+            if (actionitem.ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip)
             {
                 object obj = await GetApiContent(string.Format(ZendenexAPI.LIST, actionitem.ZID, actionitem.ActionID, actionitem.SourceID, actionitem.ActionParam + "&CurrentPage=" + currentPag), ZendenexAPI.APIType.ContentList);
                 if (this._isOK)

@@ -254,11 +254,11 @@ namespace SyviDex.DataModel
         /// </summary>
         public static class ActionTypes
         {
-            public const int PageSkip1 = 1;       // 列表页
-            public const int PageSkip2 = 2;       // 内容页
-            public const int PageSkip3 = 3;       // 表单页
-            public const int APISkip = 4;         // 调用接口
-            public const int WebShow = 10;        // 网页
+            public const int ListPageSkip = 1;      // 列表页
+            public const int ContentPageSkip = 2;   // 内容页
+            public const int FormPageSkip = 3;      // 表单页
+            public const int APISkip = 4;           // 调用接口
+            public const int WebShow = 10;          // 网页
             public const int WebShowExternal = 11;
         }
 

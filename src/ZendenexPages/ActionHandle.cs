@@ -63,7 +63,7 @@ namespace SyviDex.ZendenexPages
                         isNav = true;
                     }
                     break;
-                case ActionItem.ActionTypes.PageSkip1:
+                case ActionItem.ActionTypes.ListPageSkip:
                     // UIControl picks the list layout; any unlisted value falls back to
                     // SplitPage, the same page as 4 and 5.
                     switch (actionitem.UIControl)
@@ -90,7 +90,7 @@ namespace SyviDex.ZendenexPages
                     outParam = actionitem;
                     isNav = true;
                     break;
-                case ActionItem.ActionTypes.PageSkip2:
+                case ActionItem.ActionTypes.ContentPageSkip:
                     switch (actionitem.UIControl)
                     {
                         case 2:
@@ -118,7 +118,7 @@ namespace SyviDex.ZendenexPages
                     isNav = true;
                     break;
 
-                case ActionItem.ActionTypes.PageSkip3:
+                case ActionItem.ActionTypes.FormPageSkip:
 
                     navType = typeof(ActionShowPage);
                     outParam = actionitem;

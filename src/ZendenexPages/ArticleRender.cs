@@ -319,11 +319,11 @@ namespace SyviDex.ZendenexPages
                 string url = System.Text.Encoding.UTF8.GetString(nBuf, 0, nBuf.Length);
 
                 // Works on a copy so currentActionItem, which sharing still uses, is not changed.
-                // ActionType 10 is the kind that the list handler opens directly as a web address
-                // from SourceID.
+                // WebShow is the kind that the list handler opens directly as a web address from
+                // SourceID.
                 var newAction=currentActionItem.Copy();
                 newAction.SourceID=url;
-                newAction.ActionType=10;
+                newAction.ActionType=ActionItem.ActionTypes.WebShow;
                 newAction.ActionID=20;
                 newAction.ZID = 0;
                 FrameNavigated(newAction);

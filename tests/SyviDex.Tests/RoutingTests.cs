@@ -24,20 +24,20 @@ namespace SyviDex.Tests
         }
 
         [Theory]
-        [InlineData(ActionItem.ActionTypes.PageSkip1, 0, typeof(FlowLayoutPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip1, 6, typeof(FlowLayoutPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip1, 1, typeof(ListGroupedItemsPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip1, 3, typeof(ListGroupedItemsPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip1, 2, typeof(ListBigImagePage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip1, 4, typeof(SplitPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip1, 5, typeof(SplitPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip1, 9, typeof(SplitPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip2, 2, typeof(ZendenexPages.Content.TaobaoContentPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip2, 3, typeof(TwitterContentPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip2, 301, typeof(TwitterPersonalContentPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip2, 4, typeof(ForumContentPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip2, 0, typeof(ContentShowPage))]
-        [InlineData(ActionItem.ActionTypes.PageSkip3, 0, typeof(ActionShowPage))]
+        [InlineData(ActionItem.ActionTypes.ListPageSkip, 0, typeof(FlowLayoutPage))]
+        [InlineData(ActionItem.ActionTypes.ListPageSkip, 6, typeof(FlowLayoutPage))]
+        [InlineData(ActionItem.ActionTypes.ListPageSkip, 1, typeof(ListGroupedItemsPage))]
+        [InlineData(ActionItem.ActionTypes.ListPageSkip, 3, typeof(ListGroupedItemsPage))]
+        [InlineData(ActionItem.ActionTypes.ListPageSkip, 2, typeof(ListBigImagePage))]
+        [InlineData(ActionItem.ActionTypes.ListPageSkip, 4, typeof(SplitPage))]
+        [InlineData(ActionItem.ActionTypes.ListPageSkip, 5, typeof(SplitPage))]
+        [InlineData(ActionItem.ActionTypes.ListPageSkip, 9, typeof(SplitPage))]
+        [InlineData(ActionItem.ActionTypes.ContentPageSkip, 2, typeof(ZendenexPages.Content.TaobaoContentPage))]
+        [InlineData(ActionItem.ActionTypes.ContentPageSkip, 3, typeof(TwitterContentPage))]
+        [InlineData(ActionItem.ActionTypes.ContentPageSkip, 301, typeof(TwitterPersonalContentPage))]
+        [InlineData(ActionItem.ActionTypes.ContentPageSkip, 4, typeof(ForumContentPage))]
+        [InlineData(ActionItem.ActionTypes.ContentPageSkip, 0, typeof(ContentShowPage))]
+        [InlineData(ActionItem.ActionTypes.FormPageSkip, 0, typeof(ActionShowPage))]
         [InlineData(ActionItem.ActionTypes.WebShow, 0, typeof(WebShowPage))]
         [InlineData(ActionItem.ActionTypes.WebShowExternal, 0, typeof(WebShowPage))]
         public async Task ActionReachesItsPage(int type, int uiControl, Type page)
@@ -64,7 +64,7 @@ namespace SyviDex.Tests
             ActionHandle handle = new ActionHandle();
             bool isNav = false;
             handle.DoneHandle += (navType, outParam, nav) => isNav = nav;
-            await handle.Navigate(Action(ActionItem.ActionTypes.PageSkip1, 0));
+            await handle.Navigate(Action(ActionItem.ActionTypes.ListPageSkip, 0));
             Assert.True(isNav);
             await handle.Navigate(Action(99, 0));
             Assert.False(isNav);
@@ -73,7 +73,7 @@ namespace SyviDex.Tests
         [Fact]
         public async Task DataItemsFollowTheirFirstAction()
         {
-            ActionItem first = Action(ActionItem.ActionTypes.PageSkip2, 4);
+            ActionItem first = Action(ActionItem.ActionTypes.ContentPageSkip, 4);
             var items = new object[]
             {
                 new Item { ActionItems = new List<ActionItem> { first } },
