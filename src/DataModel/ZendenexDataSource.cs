@@ -78,26 +78,26 @@ namespace SyviDex.DataModel
                 // Distinct GroupIDs in ascending order. Groups are added to AllGroups in this
                 // order, and tiles inside each group are ordered by GroupSort.
                 IEnumerable<int> query = from x in result.Items group x by x.GroupID into ii orderby ii.Key select ii.Key;
-                foreach (var item in query)
+                foreach (var groupId in query)
                 {
                     var items = from r in result.Items.AsEnumerable()
-                                where r.GroupID == item
+                                where r.GroupID == groupId
                                 orderby r.GroupSort
                                 select r;
-                    ZendenexDataGroup group2 = new ZendenexDataGroup(item, "", "", "", "", result, 0, 0, 0, false, 0L, 0L);
-                    int num2 = 0;
-                    foreach (Item item2 in items)
+                    ZendenexDataGroup group = new ZendenexDataGroup(groupId, "", "", "", "", result, 0, 0, 0, false, 0L, 0L);
+                    int itemIndex = 0;
+                    foreach (Item item in items)
                     {
                         // A tile is kept when it has no action list, when it has other than
                         // exactly one action, or when its single action is a supported type, its
                         // ActionParam lacks "addrIds" and its DynaID is zero or less. Every other
                         // single-action tile is dropped from the layout.
-                        if ((item2.ActionItems == null) || (item2.ActionItems.Count != 1) || (ActionItemHelp.SupportActionType(item2.ActionItems[0].ActionType) && !item2.ActionItems[0].ActionParam.Contains("addrIds") && (item2.ActionItems[0].DynaID <= 0)))
+                        if ((item.ActionItems == null) || (item.ActionItems.Count != 1) || (ActionItemHelp.SupportActionType(item.ActionItems[0].ActionType) && !item.ActionItems[0].ActionParam.Contains("addrIds") && (item.ActionItems[0].DynaID <= 0)))
                         {
                             string imgurl = "96x96";
                             int height = 1;
                             int width = 1;
-                            int tileType = item2.TileType;
+                            int tileType = item.TileType;
                             bool isFill = false;
                             string title = string.Empty;
                             // Unknown tile types fall back to a 1x1 tile with a 7-character title,
@@ -106,62 +106,59 @@ namespace SyviDex.DataModel
                             {
                                 case 0:
                                     height = width = 1;
-                                    width = height;
-                                    title = Func.Left(item2.ZName, 7);
+                                    title = Func.Left(item.ZName, 7);
                                     break;
 
                                 case 1:
                                     width = 2;
                                     height = 1;
                                     imgurl = "128x128";
-                                    title = item2.ZName;
+                                    title = item.ZName;
                                     break;
 
                                 case 2:
                                     width = 1;
                                     height = 2;
                                     imgurl = "128x128";
-                                    title = item2.ZName;
+                                    title = item.ZName;
                                     break;
 
                                 case 3:
                                     width = 3;
                                     height = 3;
-                                    // 0x15 is 21. Title length grows with tile width: 7 characters
-                                    // for width 1, 14 for width 2 and 21 for width 3.
-                                    title = Func.Left(item2.ZName.Trim(), 0x15);
+                                    // Title length grows with tile width: 7 characters for width
+                                    // 1, 14 for width 2 and 21 for width 3.
+                                    title = Func.Left(item.ZName.Trim(), 21);
                                     break;
 
                                 case 4:
                                     width = 2;
                                     height = 2;
-                                    title = Func.Left(item2.ZName.Trim(), 14);
+                                    title = Func.Left(item.ZName.Trim(), 14);
                                     break;
 
                                 case 5:
                                     width = 2;
                                     height = 2;
-                                    title = Func.Left(item2.ZName.Trim(), 14);
+                                    title = Func.Left(item.ZName.Trim(), 14);
                                     imgurl = "128x128";
                                     break;
 
                                 case 6:
                                     width = 3;
                                     height = 3;
-                                    title = Func.Left(item2.ZName.Trim(), 0x15);
+                                    title = Func.Left(item.ZName.Trim(), 21);
                                     imgurl = "128x128";
                                     break;
 
                                 case 7:
                                     height = width = 1;
-                                    width = height;
-                                    title = Func.Left(item2.ZName, 7);
+                                    title = Func.Left(item.ZName, 7);
                                     break;
 
                                 case 8:
                                     height = width = 1;
-                                    width = height;
-                                    title = Func.Left(item2.ZName, 7);
+                                    title = Func.Left(item.ZName, 7);
                                     break;
 
                                 case 9:
@@ -169,231 +166,224 @@ namespace SyviDex.DataModel
                                     // 2x1.
                                     isFill = true;
                                     height = width = 1;
-                                    width = height;
-                                    title = Func.Left(item2.ZName, 7);
+                                    title = Func.Left(item.ZName, 7);
                                     break;
 
                                 case 10:
                                     isFill = true;
                                     width = 1;
                                     height = 2;
-                                    title = item2.ZName;
+                                    title = item.ZName;
                                     break;
 
                                 case 11:
                                     isFill = true;
                                     width = 2;
                                     height = 1;
-                                    title = item2.ZName;
+                                    title = item.ZName;
                                     break;
 
                                 default:
                                     height = width = 1;
-                                    width = height;
-                                    title = Func.Left(item2.ZName, 7);
+                                    title = Func.Left(item.ZName, 7);
                                     break;
                             }
                             // ZIMG and TileIMGURL carry a "{0}" placeholder for the size token,
                             // e.g. "96x96". When TileIMGURL is present, it takes precedence over
                             // ZIMG.
-                            string uriPrefix = item2.ZIMG.Replace("{0}", imgurl);
-                            if (item2.TileIMGURL != null)
+                            string uriPrefix = item.ZIMG.Replace("{0}", imgurl);
+                            if (item.TileIMGURL != null)
                             {
-                                uriPrefix = item2.TileIMGURL.Replace("{0}", imgurl);
+                                uriPrefix = item.TileIMGURL.Replace("{0}", imgurl);
                             }
                             // Tile types 3 and 4 with a list action (ActionType 1) fetch that list
                             // and take their content from it. Type 3 expands into several content
                             // tiles and skips the normal tile. Type 4 only swaps in the first
                             // item's picture before the normal tile is built.
-                            if (((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip)) && ((tileType == 3) || (tileType == 4)))
+                            if (((item.ActionItems != null) && (item.ActionItems.Count > 0) && (item.ActionItems[0].ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip)) && ((tileType == 3) || (tileType == 4)))
                             {
-                                ActionItem ai = item2.ActionItems[0];
+                                ActionItem ai = item.ActionItems[0];
                                 obj = await GetApiContent(string.Format(ZendenexAPI.LIST, ai.ZID, ai.ActionID, ai.SourceID, ai.ActionParam), ZendenexAPI.APIType.ContentList);
                                 if (this._isOK)
                                 {
                                     ListInfo listInfo = obj as ListInfo;
                                     if (listInfo != null)
                                     {
-                                        string str4 = string.Empty;
+                                        string contentTitle = string.Empty;
                                         if ((listInfo.CItems != null) && (listInfo.CItems.Count > 0))
                                         {
-                                            int num3;
+                                            int slot;
                                             if (tileType == 4)
                                             {
-                                                CItem item3 = listInfo.CItems[0];
-                                                if (!string.IsNullOrEmpty(item3.ImgUrl))
+                                                CItem firstItem = listInfo.CItems[0];
+                                                if (!string.IsNullOrEmpty(firstItem.ImgUrl))
                                                 {
-                                                    uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=360&u=" + item3.ImgUrl;
+                                                    uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=360&u=" + firstItem.ImgUrl;
                                                 }
-                                                if (!string.IsNullOrEmpty(CObjectHelp.GetCItemPicture(item3)))
+                                                if (!string.IsNullOrEmpty(CObjectHelp.GetCItemPicture(firstItem)))
                                                 {
-                                                    uriPrefix = CObjectHelp.GetCItemPicture(item3);
+                                                    uriPrefix = CObjectHelp.GetCItemPicture(firstItem);
                                                 }
-                                                str4 = Func.Left(item3.Title.Trim(), 14);
+                                                contentTitle = Func.Left(firstItem.Title.Trim(), 14);
                                             }
                                             else if (tileType == 3)
                                             {
-                                                group2.Item = item2;
-                                                group2.Title = item2.ZName.Trim();
+                                                group.Item = item;
+                                                group.Title = item.ZName.Trim();
                                                 int imageSize = 470;
-                                                int num4 = 0;
+                                                int placed = 0;
                                                 // Type 3 lays out at most four content items in
                                                 // fixed slots: 3x3, then 2x2, then two 1x1. The loop
                                                 // stops early when the list has fewer than four.
-                                                for (num3 = 0; num3 < 4; num3++)
+                                                for (slot = 0; slot < 4; slot++)
                                                 {
-                                                    if (num3 == listInfo.CItems.Count)
+                                                    if (slot == listInfo.CItems.Count)
                                                     {
                                                         break;
                                                     }
-                                                    switch (num3)
+                                                    switch (slot)
                                                     {
                                                         case 0:
                                                             width = height = 3;
-                                                            str4 = Func.Left(listInfo.CItems[num3].Title.Trim(), 0x15);
+                                                            contentTitle = Func.Left(listInfo.CItems[slot].Title.Trim(), 21);
                                                             imageSize = 470;
                                                             break;
 
                                                         case 1:
                                                             height = width = 2;
-                                                            str4 = Func.Left(listInfo.CItems[num3].Title.Trim(), 14);
+                                                            contentTitle = Func.Left(listInfo.CItems[slot].Title.Trim(), 14);
                                                             imageSize = 310;
                                                             break;
 
                                                         case 2:
                                                             height = width = 1;
-                                                            width = height;
-                                                            str4 = Func.Left(listInfo.CItems[num3].Title.Trim(), 7);
+                                                            contentTitle = Func.Left(listInfo.CItems[slot].Title.Trim(), 7);
                                                             imageSize = 150;
                                                             break;
 
                                                         case 3:
                                                             height = width = 1;
-                                                            width = height;
-                                                            str4 = Func.Left(listInfo.CItems[num3].Title.Trim(), 7);
+                                                            contentTitle = Func.Left(listInfo.CItems[slot].Title.Trim(), 7);
                                                             imageSize = 150;
                                                             break;
 
                                                         default:
                                                             height = width = 1;
-                                                            width = height;
-                                                            str4 = Func.Left(listInfo.CItems[num3].Title.Trim(), 7);
+                                                            contentTitle = Func.Left(listInfo.CItems[slot].Title.Trim(), 7);
                                                             imageSize = 150;
                                                             break;
                                                     }
-                                                    CItem item4 = listInfo.CItems[num3];
+                                                    CItem citem = listInfo.CItems[slot];
                                                     // Content items without ImgUrl get no tile and do
                                                     // not count toward the four, so a later item can
-                                                    // fill the slot. The slot size still follows num3,
-                                                    // not the number of tiles already placed.
-                                                    if (!string.IsNullOrEmpty(item4.ImgUrl))
+                                                    // fill the slot. The slot size still follows the
+                                                    // loop position, not the number of tiles placed.
+                                                    if (!string.IsNullOrEmpty(citem.ImgUrl))
                                                     {
                                                         // LimitWidth follows the slot size: 470 for the 3x3
                                                         // slot, 310 for 2x2 and 150 for 1x1.
-                                                        uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + item4.ImgUrl;
-                                                        if (!string.IsNullOrEmpty(CObjectHelp.GetCItemPicture(item4)))
+                                                        uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + citem.ImgUrl;
+                                                        if (!string.IsNullOrEmpty(CObjectHelp.GetCItemPicture(citem)))
                                                         {
-                                                            uriPrefix = CObjectHelp.GetCItemPicture(item4);
+                                                            uriPrefix = CObjectHelp.GetCItemPicture(citem);
                                                         }
-                                                        ZendenexDataItem item5 = new ZendenexDataItem(item4, str4, item4.Summary, uriPrefix, "", "", group2, listInfo, num2++, (item4.CObject != null) ? item4.CObject.CType : 0, ai.UIControl, false, 0L, 0L)
+                                                        ZendenexDataItem contentTile = new ZendenexDataItem(citem, contentTitle, citem.Summary, uriPrefix, "", "", group, listInfo, itemIndex++, (citem.CObject != null) ? citem.CObject.CType : 0, ai.UIControl, false, 0L, 0L)
                                                         {
-                                                            TileBGColor = new SolidColorBrush(Func.ToColor(item2.TileBGColor)),
-                                                            TileFontColor = new SolidColorBrush(Func.ToColor(item2.TileFontColor)),
+                                                            TileBGColor = new SolidColorBrush(Func.ToColor(item.TileBGColor)),
+                                                            TileFontColor = new SolidColorBrush(Func.ToColor(item.TileFontColor)),
                                                             Height = height,
                                                             Width = width,
                                                             TileType = 3
                                                         };
                                                         // The two 1x1 slots are too small for text, so their
                                                         // caption is hidden.
-                                                        if ((num3 == 3) || (num3 == 2))
+                                                        if ((slot == 3) || (slot == 2))
                                                         {
-                                                            item5.TileHideText = Visibility.Collapsed;
+                                                            contentTile.TileHideText = Visibility.Collapsed;
                                                         }
-                                                        group2.Items.Add(item5);
-                                                        if (++num4 == 4)
+                                                        group.Items.Add(contentTile);
+                                                        if (++placed == 4)
                                                         {
                                                             break;
                                                         }
                                                     }
                                                 }
                                                 // The type 3 tile itself is replaced by its content
-                                                // tiles, so building the regular tile for item2 is
-                                                // skipped.
+                                                // tiles, so building the regular tile for this item
+                                                // is skipped.
                                                 continue;
                                             }
                                         }
                                     }
                                 }
                             }
-                            else if ((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip) && (tileType == 7))
+                            else if ((item.ActionItems != null) && (item.ActionItems.Count > 0) && (item.ActionItems[0].ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip) && (tileType == 7))
                             {
-                                ActionItem item6 = item2.ActionItems[0];
-                                group2.Item = item2;
+                                ActionItem carouselAction = item.ActionItems[0];
+                                group.Item = item;
                                 height = width = 3;
-                                width = height;
-                                ZendenexDataItem item7 = new ZendenexDataItem(null, "", "", "", "", "", null, null, 0, 0, 0, true, 0L, 0L)
+                                ZendenexDataItem carouselTile = new ZendenexDataItem(null, "", "", "", "", "", null, null, 0, 0, 0, true, 0L, 0L)
                                 {
                                     Width = width,
                                     Height = height,
                                     IsCarousel = true,
-                                    TargetActionItem = item6
+                                    TargetActionItem = carouselAction
                                 };
-                                group2.Items.Add(item7);
+                                group.Items.Add(carouselTile);
                                 continue;
                             }
-                            else if ((item2.ActionItems != null) && (item2.ActionItems.Count > 0) && (item2.ActionItems[0].ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip) && (tileType == 8))
+                            else if ((item.ActionItems != null) && (item.ActionItems.Count > 0) && (item.ActionItems[0].ActionType == DataModel.ActionItem.ActionTypes.ListPageSkip) && (tileType == 8))
                             {
-                                ActionItem item8 = item2.ActionItems[0];
-                                group2.Item = item2;
+                                ActionItem hubAction = item.ActionItems[0];
+                                group.Item = item;
                                 height = width = 3;
-                                width = height;
-                                ZendenexDataItem item9 = new ZendenexDataItem(null, "", "", "", "", "", null, null, 0, 0, 0, true, 0L, 0L)
+                                ZendenexDataItem hubTile = new ZendenexDataItem(null, "", "", "", "", "", null, null, 0, 0, 0, true, 0L, 0L)
                                 {
                                     Width = width,
                                     Height = height,
                                     IsHubTile = true,
-                                    TargetActionItem = item8
+                                    TargetActionItem = hubAction
                                 };
-                                group2.Items.Add(item9);
+                                group.Items.Add(hubTile);
                                 continue;
                             }
-                            // num2 is shared with the type 3 content tiles, so indexes stay unique
-                            // and in order within the group.
-                            ZendenexDataItem item10 = new ZendenexDataItem(item2, title, item2.ZComment, uriPrefix, "", "", group2, result, num2++, 0, 0, false, 0L, 0L)
+                            // itemIndex is shared with the type 3 content tiles, so indexes stay
+                            // unique and in order within the group.
+                            ZendenexDataItem tile = new ZendenexDataItem(item, title, item.ZComment, uriPrefix, "", "", group, result, itemIndex++, 0, 0, false, 0L, 0L)
                             {
-                                TileBGColor = new SolidColorBrush(Func.ToColor(item2.TileBGColor)),
-                                TileFontColor = new SolidColorBrush(Func.ToColor(item2.TileFontColor)),
+                                TileBGColor = new SolidColorBrush(Func.ToColor(item.TileBGColor)),
+                                TileFontColor = new SolidColorBrush(Func.ToColor(item.TileFontColor)),
                                 Height = height,
                                 Width = width,
                                 IsFill = isFill
                             };
-                            if (item2.TileHideText)
+                            if (item.TileHideText)
                             {
-                                item10.TileHideText = Visibility.Collapsed;
+                                tile.TileHideText = Visibility.Collapsed;
                             }
-                            group2.Items.Add(item10);
+                            group.Items.Add(tile);
                         }
                     }
-                    this.AllGroups.Add(group2);
+                    this.AllGroups.Add(group);
                 }
                 // Menu actions go into one extra group with id 0. That group is added only when
                 // the response has a menu list, even if every entry is filtered out.
-                ZendenexDataGroup group3 = new ZendenexDataGroup(0, "", "", "", "", result, 0, 0, 0, false, 0L, 0L);
+                ZendenexDataGroup menuGroup = new ZendenexDataGroup(0, "", "", "", "", result, 0, 0, 0, false, 0L, 0L);
                 if (result.MenuActionItems != null)
                 {
-                    int num6 = 0;
-                    foreach (ActionItem item11 in result.MenuActionItems)
+                    int menuIndex = 0;
+                    foreach (ActionItem menuAction in result.MenuActionItems)
                     {
                         // Menu entries whose names contain any of the listed words are left out,
                         // as are unsupported action types.
-                        if (((!item11.ActionName.Contains("搜索") && !item11.ActionName.Contains("地图")) && (!item11.ActionName.Contains("注册") && !item11.ActionName.Contains("登录"))) && !item11.ActionName.Contains("手机专享") && ActionItemHelp.SupportActionType(item11.ActionType))
+                        if (((!menuAction.ActionName.Contains("搜索") && !menuAction.ActionName.Contains("地图")) && (!menuAction.ActionName.Contains("注册") && !menuAction.ActionName.Contains("登录"))) && !menuAction.ActionName.Contains("手机专享") && ActionItemHelp.SupportActionType(menuAction.ActionType))
                         {
                             // Menu icons arrive at 32x32. The size token is swapped so the tile
                             // gets the 96x96 image.
-                            group3.Items.Add(new ZendenexDataItem(item11, item11.ActionName, "", item11.IMG.Replace("32x32", "96x96"), "", "", null, result, num6++, 0, 0, false, 0L, 0L));
+                            menuGroup.Items.Add(new ZendenexDataItem(menuAction, menuAction.ActionName, "", menuAction.IMG.Replace("32x32", "96x96"), "", "", null, result, menuIndex++, 0, 0, false, 0L, 0L));
                         }
                     }
-                    this.AllGroups.Add(group3);
+                    this.AllGroups.Add(menuGroup);
                 }
                 // The nested list fetches for type 3 and 4 tiles overwrite _isOK. It is set again
                 // here so a completed layout load still reports success.
@@ -409,12 +399,12 @@ namespace SyviDex.DataModel
             if (this._isOK)
             {
                 ZIDList result = obj as ZIDList;
-                // num is shared by groups and menu items, so menu item indexes continue after the
+                // index is shared by groups and menu items, so menu item indexes continue after the
                 // group indexes. For example, 5 groups give the first menu item index 5.
-                int num = 0;
+                int index = 0;
                 foreach (Item item in result.Items)
                 {
-                    this.AllGroups.Add(new ZendenexDataGroup(item, item.ZName, item.ZComment, item.ZIMG.Replace("{0}", "128x128"), "", result, num++, 0, 0, false, 0L, 0L));
+                    this.AllGroups.Add(new ZendenexDataGroup(item, item.ZName, item.ZComment, item.ZIMG.Replace("{0}", "128x128"), "", result, index++, 0, 0, false, 0L, 0L));
                 }
                 if (result.MenuActionItems != null)
                 {
@@ -423,7 +413,7 @@ namespace SyviDex.DataModel
                         if (ActionItemHelp.SupportActionType(item.ActionType))
                         {
                             // Menu items go to AllItems, not to a group, and use the 128x128 icon.
-                            this.AllItems.Add(new ZendenexDataItem(item, item.ActionName, "", item.IMG.Replace("32x32", "128x128"), "", "", null, result, num++, 0, 0, false, 0L, 0L));
+                            this.AllItems.Add(new ZendenexDataItem(item, item.ActionName, "", item.IMG.Replace("32x32", "128x128"), "", "", null, result, index++, 0, 0, false, 0L, 0L));
                         }
                     }
                 }
@@ -449,91 +439,91 @@ namespace SyviDex.DataModel
                     if (this._isOK)
                     {
                         ListInfo listinfo = obj as ListInfo;
-                        int num = 0;
+                        int itemCount = 0;
                         if ((listinfo.CItems != null) && (listinfo.CItems.Count > 0))
                         {
-                            string str = actionitem.ActionName != null ? actionitem.ActionName.Trim() : "";
+                            string groupTitle = actionitem.ActionName != null ? actionitem.ActionName.Trim() : "";
                             if (listinfo.PageInfo != null && listinfo.PageInfo.TotalCounts > 0)
-                                str += " (共有" + listinfo.PageInfo.TotalCounts + "项)";
-                            ZendenexDataGroup group = new ZendenexDataGroup(actionitem, str, actionitem.Description, actionitem.IMG.Replace("32x32", "128x128"), "", listinfo, 0, 0, 0, false, 0L, 0L);
+                                groupTitle += " (共有" + listinfo.PageInfo.TotalCounts + "项)";
+                            ZendenexDataGroup group = new ZendenexDataGroup(actionitem, groupTitle, actionitem.Description, actionitem.IMG.Replace("32x32", "128x128"), "", listinfo, 0, 0, 0, false, 0L, 0L);
                             int itemIndex = 0;
                             double imageSize = 300.0;
-                            foreach (CItem item2 in listinfo.CItems)
+                            foreach (CItem citem in listinfo.CItems)
                             {
                                 string uriPrefix = "";
                                 bool useImage = false;
-                                if (!string.IsNullOrEmpty(item2.ImgUrl))
+                                if (!string.IsNullOrEmpty(citem.ImgUrl))
                                 {
-                                    uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + item2.ImgUrl;
+                                    uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + citem.ImgUrl;
                                     useImage = true;
                                 }
-                                // num advances only when actCount is above 1. With a single action
-                                // it stays 0, so every item with an image updates the group image
-                                // and description, and the last one wins.
-                                if (num == 0)
+                                // itemCount advances only when actCount is above 1. With a single
+                                // action it stays 0, so every item with an image updates the group
+                                // image and description, and the last one wins.
+                                if (itemCount == 0)
                                 {
-                                    if (!string.IsNullOrEmpty(item2.ImgUrl))
+                                    if (!string.IsNullOrEmpty(citem.ImgUrl))
                                     {
-                                        group.SetImage("http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + item2.ImgUrl);
-                                        group.SetDescription(item2.Summary);
+                                        group.SetImage("http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + citem.ImgUrl);
+                                        group.SetDescription(citem.Summary);
                                         useImage = true;
                                     }
                                 }
-                                string title = item2.Title;
-                                string content = (item2.Summary != null) ? Func.StrLeft(item2.Summary, 50) : "";
+                                string title = citem.Title;
+                                string content = (citem.Summary != null) ? Func.StrLeft(citem.Summary, 50) : "";
                                 long comment = 0L;
                                 long forward = 0L;
-                                if (item2.CObject != null)
+                                if (citem.CObject != null)
                                 {
                                     // A typed content object replaces the plain ImgUrl decision.
                                     // Only the object's own picture sets useImage.
                                     useImage = false;
-                                    switch (item2.CObject.CType)
+                                    switch (citem.CObject.CType)
                                     {
                                         case 1:
-                                            title = item2.CObject.TaobaoListItem.Name;
-                                            content = "¥ " + item2.CObject.TaobaoListItem.PromotionPrice;
-                                            if (!string.IsNullOrEmpty(item2.CObject.TaobaoListItem.Picture))
+                                            title = citem.CObject.TaobaoListItem.Name;
+                                            content = "¥ " + citem.CObject.TaobaoListItem.PromotionPrice;
+                                            if (!string.IsNullOrEmpty(citem.CObject.TaobaoListItem.Picture))
                                             {
-                                                uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + item2.CObject.TaobaoListItem.Picture;
+                                                uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + citem.CObject.TaobaoListItem.Picture;
                                                 useImage = true;
                                             }
                                             break;
 
                                         case 2:
-                                            comment = item2.CObject.WeiboTimelineItem.CommentNumber;
-                                            forward = item2.CObject.WeiboTimelineItem.ForwardNumber;
-                                            if (!string.IsNullOrEmpty(item2.CObject.WeiboTimelineItem.Picture))
+                                            comment = citem.CObject.WeiboTimelineItem.CommentNumber;
+                                            forward = citem.CObject.WeiboTimelineItem.ForwardNumber;
+                                            if (!string.IsNullOrEmpty(citem.CObject.WeiboTimelineItem.Picture))
                                             {
-                                                uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + item2.CObject.WeiboTimelineItem.Picture;
+                                                uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + citem.CObject.WeiboTimelineItem.Picture;
                                                 useImage = true;
                                             }
-                                            title = item2.CObject.WeiboTimelineItem.Name;
+                                            title = citem.CObject.WeiboTimelineItem.Name;
                                             // A post with a picture keeps 30 characters of text,
                                             // and one without keeps 50, leaving room for the
                                             // image.
-                                            content = Func.StrLeft(item2.CObject.WeiboTimelineItem.Content, useImage ? 30 : 50);
+                                            content = Func.StrLeft(citem.CObject.WeiboTimelineItem.Content, useImage ? 30 : 50);
                                             break;
 
                                         case 3:
-                                            comment = item2.CObject.ForumPostListItem.ReplyNumber;
-                                            forward = item2.CObject.ForumPostListItem.PageView;
-                                            if (!string.IsNullOrEmpty(item2.CObject.ForumPostListItem.Picture))
+                                            comment = citem.CObject.ForumPostListItem.ReplyNumber;
+                                            forward = citem.CObject.ForumPostListItem.PageView;
+                                            if (!string.IsNullOrEmpty(citem.CObject.ForumPostListItem.Picture))
                                             {
-                                                uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + item2.CObject.ForumPostListItem.Picture;
+                                                uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + imageSize + "&u=" + citem.CObject.ForumPostListItem.Picture;
                                                 useImage = true;
                                             }
-                                            title = item2.CObject.ForumPostListItem.Creator;
-                                            content = item2.CObject.ForumPostListItem.Title;
+                                            title = citem.CObject.ForumPostListItem.Creator;
+                                            content = citem.CObject.ForumPostListItem.Title;
                                             break;
                                     }
                                 }
-                                ZendenexDataItem item3 = new ZendenexDataItem(item2, title, content, uriPrefix, "", "", group, listinfo, itemIndex++, (item2.CObject != null) ? item2.CObject.CType : 0, 4, useImage, comment, forward);
-                                item3.TileBGColor = App.ListBGSolidColorBrush;
-                                group.Items.Add(item3);
-                                // num is post-incremented here. The check is true at num 7, so
+                                ZendenexDataItem dataItem = new ZendenexDataItem(citem, title, content, uriPrefix, "", "", group, listinfo, itemIndex++, (citem.CObject != null) ? citem.CObject.CType : 0, 4, useImage, comment, forward);
+                                dataItem.TileBGColor = App.ListBGSolidColorBrush;
+                                group.Items.Add(dataItem);
+                                // itemCount is post-incremented here. The check is true at 7, so
                                 // with several actions each list stops after 8 items.
-                                if ((actCount > 1) && (num++ > 6))
+                                if ((actCount > 1) && (itemCount++ > 6))
                                 {
                                     break;
                                 }
@@ -578,25 +568,25 @@ namespace SyviDex.DataModel
         /// </summary>
         public IEnumerable<ZendenexDataItem> ContentItems(ActionItem actionitem, ListInfo listInfo, out ZendenexDataGroup zendenexDG)
         { 
-            zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName.Trim(), actionitem.Description.Trim(), "", "", listInfo, 0, 0, 0, false, (long)0, (long)0);
+            zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName.Trim(), actionitem.Description.Trim(), "", "", listInfo, 0, 0, 0, false, 0L, 0L);
             int itemIndex = 0;
             bool IsImg = false; 
-            foreach (CItem item2 in listInfo.CItems)
+            foreach (CItem citem in listInfo.CItems)
             {
                 string uriPrefix = "";
                 IsImg = false;
-                if (!string.IsNullOrEmpty(item2.ImgUrl))
+                if (!string.IsNullOrEmpty(citem.ImgUrl))
                 {
-                    uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + item2.ImgUrl;
+                    uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + citem.ImgUrl;
                     IsImg = true;
                 }
                 // A picture from the typed content object overrides the ImgUrl address. IsImg
                 // still reflects only ImgUrl.
-                if (!string.IsNullOrEmpty(CObjectHelp.GetCItemPicture(item2)))
+                if (!string.IsNullOrEmpty(CObjectHelp.GetCItemPicture(citem)))
                 {
-                    uriPrefix = CObjectHelp.GetCItemPicture(item2);
+                    uriPrefix = CObjectHelp.GetCItemPicture(citem);
                 }
-                ZendenexDataItem item = new ZendenexDataItem(item2, item2.Title, item2.Summary, uriPrefix, "", "", zendenexDG, listInfo, itemIndex++, (item2.CObject != null) ? item2.CObject.CType : 0, actionitem.UIControl, IsImg, (long)0, (long)0)
+                ZendenexDataItem item = new ZendenexDataItem(citem, citem.Title, citem.Summary, uriPrefix, "", "", zendenexDG, listInfo, itemIndex++, (citem.CObject != null) ? citem.CObject.CType : 0, actionitem.UIControl, IsImg, 0L, 0L)
                 {
                     TileBGColor = App.ListBGSolidColorBrush,
                 };
@@ -607,19 +597,19 @@ namespace SyviDex.DataModel
             }
             if (listInfo.LItems != null)
             {
-                foreach (LItem item3 in listInfo.LItems)
+                foreach (LItem litem in listInfo.LItems)
                 {
                     string imgpath = "";
                     IsImg = false;
-                    if (!string.IsNullOrEmpty(item3.ImgUrl))
+                    if (!string.IsNullOrEmpty(litem.ImgUrl))
                     {
-                        imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + item3.ImgUrl;
+                        imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + litem.ImgUrl;
                         IsImg = true;
                     }
 
                     // Category entries come after content items, and itemIndex continues from
                     // them.
-                    ZendenexDataItem itemi = new ZendenexDataItem(item3, item3.CataName, "", imgpath, "", "", zendenexDG, listInfo, itemIndex++, (int)0, (int)0, IsImg, (long)0, (long)0);
+                    ZendenexDataItem itemi = new ZendenexDataItem(litem, litem.CataName, "", imgpath, "", "", zendenexDG, listInfo, itemIndex++, 0, 0, IsImg, 0L, 0L);
                     this._allItems.Add(itemi);
                 }
             }
@@ -633,23 +623,23 @@ namespace SyviDex.DataModel
         /// </summary>
         public IEnumerable<ZendenexDataItem> CItems(ActionItem actionitem, ListInfo listInfo)
         {
-            ZendenexDataGroup zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", listInfo, 0, 0, 0, false, (long)0, (long)0);
+            ZendenexDataGroup zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", listInfo, 0, 0, 0, false, 0L, 0L);
             int itemIndex = 0;
             bool IsImg = false;
-            foreach (CItem item2 in listInfo.CItems)
+            foreach (CItem citem in listInfo.CItems)
             {
                 string uriPrefix = "";
                 IsImg = false;
-                if (!string.IsNullOrEmpty(item2.ImgUrl))
+                if (!string.IsNullOrEmpty(citem.ImgUrl))
                 {
-                    uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + item2.ImgUrl;
+                    uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + citem.ImgUrl;
                     IsImg = true;
                 }
-                if (!string.IsNullOrEmpty(CObjectHelp.GetCItemPicture(item2)))
+                if (!string.IsNullOrEmpty(CObjectHelp.GetCItemPicture(citem)))
                 {
-                    uriPrefix = CObjectHelp.GetCItemPicture(item2);
+                    uriPrefix = CObjectHelp.GetCItemPicture(citem);
                 }
-                ZendenexDataItem item = new ZendenexDataItem(item2, item2.Title.Trim(), (item2.Summary != null) ? item2.Summary.Trim() : "", uriPrefix, "", "", zendenexDG, listInfo, itemIndex++, (item2.CObject != null) ? item2.CObject.CType : 0, actionitem.UIControl, IsImg, (long)0, (long)0)
+                ZendenexDataItem item = new ZendenexDataItem(citem, citem.Title.Trim(), (citem.Summary != null) ? citem.Summary.Trim() : "", uriPrefix, "", "", zendenexDG, listInfo, itemIndex++, (citem.CObject != null) ? citem.CObject.CType : 0, actionitem.UIControl, IsImg, 0L, 0L)
                 {
                     TileBGColor = App.ListBGSolidColorBrush,
                 };
@@ -665,19 +655,19 @@ namespace SyviDex.DataModel
         /// </summary>
         public IEnumerable<ZendenexDataItem> LItems(ActionItem actionitem, ListInfo listInfo)
         {
-            ZendenexDataGroup zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", listInfo, 0, 0, 0, false, (long)0, (long)0);
+            ZendenexDataGroup zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", listInfo, 0, 0, 0, false, 0L, 0L);
             int itemIndex = 0;
             bool IsImg = false;
-            foreach (LItem item2 in listInfo.LItems)
+            foreach (LItem litem in listInfo.LItems)
             {
                 string imgpath = "";
                 IsImg = false; 
-                if (!string.IsNullOrEmpty(item2.ImgUrl))
+                if (!string.IsNullOrEmpty(litem.ImgUrl))
                 {
-                    imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + item2.ImgUrl;
+                    imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + litem.ImgUrl;
                     IsImg = true;
                 }
-                ZendenexDataItem itemi = new ZendenexDataItem(item2, item2.CataName, "", imgpath, "", "", zendenexDG, listInfo, itemIndex++, (int)0, (int)0, IsImg, (long)0, (long)0);
+                ZendenexDataItem itemi = new ZendenexDataItem(litem, litem.CataName, "", imgpath, "", "", zendenexDG, listInfo, itemIndex++, 0, 0, IsImg, 0L, 0L);
                 this._allItems.Add(itemi);
             }
             return this._allItems;
@@ -690,8 +680,7 @@ namespace SyviDex.DataModel
         /// </summary>
         public ZendenexDataGroup GetGroupByActionItem(ActionItem actionitem)
         {
-            ZendenexDataGroup zhuidg = new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", null, 0, 0, 0, false, (long)0, (long)0);
-            return zhuidg;
+            return new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", null, 0, 0, 0, false, 0L, 0L);
         }
 
         /// <summary>
@@ -709,7 +698,7 @@ namespace SyviDex.DataModel
             {
                 ListInfo listInfo = obj as ListInfo;
                 int itemIndex = 0;
-                ZendenexDataGroup zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", listInfo, 0, 0, 0, false, (long)0, (long)0);
+                ZendenexDataGroup zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", listInfo, 0, 0, 0, false, 0L, 0L);
 
                 // The group is registered before its items are built. The items reference it
                 // through their constructor.
@@ -718,62 +707,62 @@ namespace SyviDex.DataModel
                 bool IsImg = false;
                 if (listInfo.CItems != null)
                 {
-                    foreach (CItem item2 in listInfo.CItems)
+                    foreach (CItem citem in listInfo.CItems)
                     {
                         string uriPrefix = "";
                         IsImg = false;
-                        if (!string.IsNullOrEmpty(item2.ImgUrl))
+                        if (!string.IsNullOrEmpty(citem.ImgUrl))
                         {
-                            uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + item2.ImgUrl;
+                            uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + citem.ImgUrl;
                             IsImg = true;
                         }
-                        string title = item2.Title;
-                        string content = (item2.Summary != null) ? Func.StrLeft(item2.Summary.Trim(), 55) : "";
+                        string title = citem.Title;
+                        string content = (citem.Summary != null) ? Func.StrLeft(citem.Summary.Trim(), 55) : "";
                         long comment = 0L;
                         long forward = 0L;
                         // A content object that carries an InfoListItem is shown as a plain item,
                         // using its own title, summary and ImgUrl.
-                        if (item2.CObject != null && item2.CObject.InfoListItem == null)
+                        if (citem.CObject != null && citem.CObject.InfoListItem == null)
                         {
                             IsImg = false;
-                            switch (item2.CObject.CType)
+                            switch (citem.CObject.CType)
                             {
                                 case 1:
-                                    title = item2.CObject.TaobaoListItem.Name;
-                                    content = "¥ " + item2.CObject.TaobaoListItem.PromotionPrice;
-                                    if (!string.IsNullOrEmpty(item2.CObject.TaobaoListItem.Picture))
+                                    title = citem.CObject.TaobaoListItem.Name;
+                                    content = "¥ " + citem.CObject.TaobaoListItem.PromotionPrice;
+                                    if (!string.IsNullOrEmpty(citem.CObject.TaobaoListItem.Picture))
                                     {
-                                        uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + item2.CObject.TaobaoListItem.Picture;
+                                        uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + citem.CObject.TaobaoListItem.Picture;
                                         IsImg = true;
                                     }
                                     break;
 
                                 case 2:
-                                    comment = item2.CObject.WeiboTimelineItem.CommentNumber;
-                                    forward = item2.CObject.WeiboTimelineItem.ForwardNumber;
-                                    if (!string.IsNullOrEmpty(item2.CObject.WeiboTimelineItem.Picture))
+                                    comment = citem.CObject.WeiboTimelineItem.CommentNumber;
+                                    forward = citem.CObject.WeiboTimelineItem.ForwardNumber;
+                                    if (!string.IsNullOrEmpty(citem.CObject.WeiboTimelineItem.Picture))
                                     {
-                                        uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + item2.CObject.WeiboTimelineItem.Picture;
+                                        uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + citem.CObject.WeiboTimelineItem.Picture;
                                         IsImg = true;
                                     }
-                                    title = item2.CObject.WeiboTimelineItem.Name;
-                                    content = Func.StrLeft(item2.CObject.WeiboTimelineItem.Content, IsImg ? 30 : 50);
+                                    title = citem.CObject.WeiboTimelineItem.Name;
+                                    content = Func.StrLeft(citem.CObject.WeiboTimelineItem.Content, IsImg ? 30 : 50);
                                     break;
 
                                 case 3:
-                                    comment = item2.CObject.ForumPostListItem.ReplyNumber;
-                                    forward = item2.CObject.ForumPostListItem.PageView;
-                                    if (!string.IsNullOrEmpty(item2.CObject.ForumPostListItem.Picture))
+                                    comment = citem.CObject.ForumPostListItem.ReplyNumber;
+                                    forward = citem.CObject.ForumPostListItem.PageView;
+                                    if (!string.IsNullOrEmpty(citem.CObject.ForumPostListItem.Picture))
                                     {
-                                        uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + item2.CObject.ForumPostListItem.Picture;
+                                        uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + citem.CObject.ForumPostListItem.Picture;
                                         IsImg = true;
                                     }
-                                    title = item2.CObject.ForumPostListItem.Creator;
-                                    content = item2.CObject.ForumPostListItem.Title;
+                                    title = citem.CObject.ForumPostListItem.Creator;
+                                    content = citem.CObject.ForumPostListItem.Title;
                                     break;
                             }
                         }
-                        ZendenexDataItem itemi = new ZendenexDataItem(item2, title, content, uriPrefix, item2.AddDate, "", zendenexDG, listInfo, itemIndex++, (item2.CObject != null) ? item2.CObject.CType : 0, actionitem.UIControl, IsImg, comment, forward)
+                        ZendenexDataItem itemi = new ZendenexDataItem(citem, title, content, uriPrefix, citem.AddDate, "", zendenexDG, listInfo, itemIndex++, (citem.CObject != null) ? citem.CObject.CType : 0, actionitem.UIControl, IsImg, comment, forward)
                         {
                             TileBGColor = App.ListBGSolidColorBrush,
                         };
@@ -782,16 +771,16 @@ namespace SyviDex.DataModel
                 }
                 if (listInfo.LItems != null)
                 {
-                    foreach (LItem item3 in listInfo.LItems)
+                    foreach (LItem litem in listInfo.LItems)
                     {
                         string imgpath = "";
                         IsImg = false;
-                        if (!string.IsNullOrEmpty(item3.ImgUrl))
+                        if (!string.IsNullOrEmpty(litem.ImgUrl))
                         {
-                            imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + item3.ImgUrl;
+                            imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + litem.ImgUrl;
                             IsImg = true;
                         }
-                        ZendenexDataItem itemi = new ZendenexDataItem(item3, item3.CataName, "", imgpath, "", "", zendenexDG, listInfo, itemIndex++, (int)0, (int)0, IsImg, (long)0, (long)0);
+                        ZendenexDataItem itemi = new ZendenexDataItem(litem, litem.CataName, "", imgpath, "", "", zendenexDG, listInfo, itemIndex++, 0, 0, IsImg, 0L, 0L);
                         this._allItems.Add(itemi);
                     }
                 }
@@ -800,23 +789,23 @@ namespace SyviDex.DataModel
                 // 2, with its comment and forward counts.
                 if (listInfo.CObject != null && listInfo.CObject.Timeline != null)
                 {
-                    foreach (WeiboTimelineItem li in listInfo.CObject.Timeline.Tweets)
+                    foreach (WeiboTimelineItem post in listInfo.CObject.Timeline.Tweets)
                     {
                         string imgpath = "";
                         IsImg = false;
 
-                        string title = li.Name;
-                        if (!string.IsNullOrEmpty(li.Picture))
+                        string title = post.Name;
+                        if (!string.IsNullOrEmpty(post.Picture))
                         {
-                            imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + li.Picture;
+                            imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + post.Picture;
                             IsImg = true;
                         }
-                        string content = Func.StrLeft(li.Content, IsImg ? 30 : 50);
+                        string content = Func.StrLeft(post.Content, IsImg ? 30 : 50);
 
-                        long comment = li.CommentNumber;
-                        long forward = li.ForwardNumber;
+                        long comment = post.CommentNumber;
+                        long forward = post.ForwardNumber;
 
-                        ZendenexDataItem itemi = new ZendenexDataItem(li, title, content, imgpath, li.CreateTime, "", zendenexDG, listInfo, itemIndex++, (int)2, actionitem.UIControl, IsImg, (long)comment, (long)forward)
+                        ZendenexDataItem itemi = new ZendenexDataItem(post, title, content, imgpath, post.CreateTime, "", zendenexDG, listInfo, itemIndex++, 2, actionitem.UIControl, IsImg, comment, forward)
                         {
                             TileBGColor = App.ListBGSolidColorBrush
                         };
@@ -853,101 +842,101 @@ namespace SyviDex.DataModel
 
                     if (listInfo.CItems != null && listInfo.CItems.Count > 0)
                     {
-                        foreach (CItem item2 in listInfo.CItems)
+                        foreach (CItem citem in listInfo.CItems)
                         {
                             // A new card group starts at the first item of each run of four.
                             if (ngStep == 1)
                             {
-                                zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", listInfo, 0, 0, 0, false, (long)0, (long)0);
+                                zendenexDG = new ZendenexDataGroup(actionitem, actionitem.ActionName, actionitem.Description, "", "", listInfo, 0, 0, 0, false, 0L, 0L);
                             }
                             string uriPrefix = "";
                             bool IsImg = false;
-                            if (!string.IsNullOrEmpty(item2.ImgUrl))
+                            if (!string.IsNullOrEmpty(citem.ImgUrl))
                             {
-                                uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + item2.ImgUrl;
+                                uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + citem.ImgUrl;
                                 IsImg = true;
                             }
-                            string title = item2.Title;
-                            string content = item2.Summary;
+                            string title = citem.Title;
+                            string content = citem.Summary;
 
                             long comment = 0L;
                             long forward = 0L;
-                            if (item2.CObject != null)
+                            if (citem.CObject != null)
                             {
                                 IsImg = false;
-                                switch (item2.CObject.CType)
+                                switch (citem.CObject.CType)
                                 {
                                     case 1:
-                                        title = item2.CObject.TaobaoListItem.Name;
-                                        content = "¥ " + item2.CObject.TaobaoListItem.PromotionPrice;
+                                        title = citem.CObject.TaobaoListItem.Name;
+                                        content = "¥ " + citem.CObject.TaobaoListItem.PromotionPrice;
 
-                                        if (!string.IsNullOrEmpty(item2.CObject.TaobaoListItem.Picture))
+                                        if (!string.IsNullOrEmpty(citem.CObject.TaobaoListItem.Picture))
                                         {
-                                            uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + item2.CObject.TaobaoListItem.Picture;
+                                            uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + citem.CObject.TaobaoListItem.Picture;
                                             IsImg = true;
                                         }
                                         break;
 
                                     case 2:
-                                        comment = item2.CObject.WeiboTimelineItem.CommentNumber;
-                                        forward = item2.CObject.WeiboTimelineItem.ForwardNumber;
+                                        comment = citem.CObject.WeiboTimelineItem.CommentNumber;
+                                        forward = citem.CObject.WeiboTimelineItem.ForwardNumber;
 
-                                        if (!string.IsNullOrEmpty(item2.CObject.WeiboTimelineItem.Picture))
+                                        if (!string.IsNullOrEmpty(citem.CObject.WeiboTimelineItem.Picture))
                                         {
-                                            uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + item2.CObject.WeiboTimelineItem.Picture;
+                                            uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + citem.CObject.WeiboTimelineItem.Picture;
                                             IsImg = true;
                                         }
-                                        title = item2.CObject.WeiboTimelineItem.Name;
-                                        content = item2.CObject.WeiboTimelineItem.Content;
+                                        title = citem.CObject.WeiboTimelineItem.Name;
+                                        content = citem.CObject.WeiboTimelineItem.Content;
                                         break;
 
                                     case 3:
-                                        comment = item2.CObject.ForumPostListItem.ReplyNumber;
-                                        forward = item2.CObject.ForumPostListItem.PageView;
+                                        comment = citem.CObject.ForumPostListItem.ReplyNumber;
+                                        forward = citem.CObject.ForumPostListItem.PageView;
 
-                                        if (!string.IsNullOrEmpty(item2.CObject.ForumPostListItem.Picture))
+                                        if (!string.IsNullOrEmpty(citem.CObject.ForumPostListItem.Picture))
                                         {
-                                            uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + item2.CObject.ForumPostListItem.Picture;
+                                            uriPrefix = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=" + ImageSize + "&u=" + citem.CObject.ForumPostListItem.Picture;
                                             IsImg = true;
                                         }
-                                        title = item2.CObject.ForumPostListItem.Creator;
-                                        content = item2.CObject.ForumPostListItem.Title;
+                                        title = citem.CObject.ForumPostListItem.Creator;
+                                        content = citem.CObject.ForumPostListItem.Title;
                                         break;
                                 }
                             }
 
                             int itemWidth = sx;
-                            int itemHeigth = sy;
+                            int itemHeight = sy;
 
-                            bool isHidenText = false;
+                            bool isHiddenText = false;
 
                             // The card's first item gets a 21-character title and the second a
                             // 14-character title. Items three and four hide their text.
                             if (ngStep == 1)
                             {
-                                itemWidth = 3; itemHeigth = 3;
+                                itemWidth = 3; itemHeight = 3;
                                 title = Func.Left(title.Trim(), 0x15);
                             }
                             else if (ngStep == 2)
                             {
-                                itemWidth = 2; itemHeigth = 2;
+                                itemWidth = 2; itemHeight = 2;
                                 title = Func.Left(title.Trim(), 14);
 
                             }
                             else if (ngStep > 2)
                             {
-                                itemWidth = 1; itemHeigth = 1;
-                                isHidenText = true;
+                                itemWidth = 1; itemHeight = 1;
+                                isHiddenText = true;
                             }
 
-                            ZendenexDataItem itemi = new ZendenexDataItem(item2, title, content, uriPrefix, item2.AddDate, "", zendenexDG, listInfo, itemIndex++, (item2.CObject != null) ? item2.CObject.CType : 0, actionitem.UIControl, IsImg, comment, forward)
+                            ZendenexDataItem itemi = new ZendenexDataItem(citem, title, content, uriPrefix, citem.AddDate, "", zendenexDG, listInfo, itemIndex++, (citem.CObject != null) ? citem.CObject.CType : 0, actionitem.UIControl, IsImg, comment, forward)
                             {
                                 TileBGColor = App.ListBGSolidColorBrush,
                                 Width = itemWidth,
-                                Height = itemHeigth,
+                                Height = itemHeight,
                                 TileType = 3
                             };
-                            if (isHidenText)
+                            if (isHiddenText)
                                 itemi.TileHideText = Visibility.Collapsed;
                             zendenexDG.Items.Add(itemi);
 
@@ -966,14 +955,14 @@ namespace SyviDex.DataModel
                     // Category entries go to _allItems, not into the card groups.
                     if (listInfo.LItems != null && listInfo.LItems.Count > 0)
                     {
-                        foreach (LItem item3 in listInfo.LItems)
+                        foreach (LItem litem in listInfo.LItems)
                         {
                             string imgpath = "";
-                            if (!string.IsNullOrEmpty(item3.ImgUrl))
+                            if (!string.IsNullOrEmpty(litem.ImgUrl))
                             {
-                                imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + item3.ImgUrl;
+                                imgpath = "http://api.tilecontent.example/utility/imageshow.ashx?LimitWidth=250&u=" + litem.ImgUrl;
                             }
-                            ZendenexDataItem itemi = new ZendenexDataItem(item3, item3.CataName, "", imgpath, "", "", zendenexDG, listInfo, itemIndex++, (int)0, (int)0, false, (long)0, (long)0);
+                            ZendenexDataItem itemi = new ZendenexDataItem(litem, litem.CataName, "", imgpath, "", "", zendenexDG, listInfo, itemIndex++, 0, 0, false, 0L, 0L);
                             this._allItems.Add(itemi);
                         }
                         // The last card group is already added above; without content items
@@ -1004,8 +993,7 @@ namespace SyviDex.DataModel
         public async Task<ContentShow> ZendenexShow(ActionItem actionitem, double picWidth, int currentPag)
         {
             // The short overload asks for everything on the page (page size 999999) with ExtId 0.
-            ContentShow csw = await ZendenexShow(actionitem, picWidth, 999999, 0, currentPag);
-            return csw;
+            return await ZendenexShow(actionitem, picWidth, 999999, 0, currentPag);
         }
 
         public async Task<ContentShow> ZendenexShow(ActionItem actionitem, double picWidth, int pageSize, int extid, int currentPag)
@@ -1102,8 +1090,7 @@ namespace SyviDex.DataModel
             // The form is returned as whatever the response casts to, without checking _isOK. A
             // different response type gives null.
             object obj = await GetApiContent(string.Format(ZendenexAPI.ACTIONSHOW, actionitem.ZID, actionitem.ActionID, actionitem.SourceID, actionitem.ActionParam), ZendenexAPI.APIType.ActionShow);
-            ApiFormShow fshow = obj as ApiFormShow;
-            return fshow;
+            return obj as ApiFormShow;
         }
 
         /// <summary>
@@ -1116,8 +1103,7 @@ namespace SyviDex.DataModel
             // gives null.
             if (obj is ApiFormResult)
             {
-                StatusInfo fshow = (obj as ApiFormResult).StatusInfo;
-                return fshow;
+                return (obj as ApiFormResult).StatusInfo;
             }
             return null;
         }
@@ -1131,8 +1117,7 @@ namespace SyviDex.DataModel
             object obj = await GetApiContent(string.Format(ZendenexAPI.ZACTIONITEM, ActionItemID, IsPush ? 1 : 0), ZendenexAPI.APIType.ZActionItem);
             if (this._isOK)
             {
-                ActionItem ai = (obj as ZActionItem).ActionItem;
-                return ai;
+                return (obj as ZActionItem).ActionItem;
             }
             return null;
         }
@@ -1145,8 +1130,7 @@ namespace SyviDex.DataModel
             object obj = await GetApiContent(string.Format(ZendenexAPI.ZIDITEMS, ZID, IsPush ? 1 : 0), ZendenexAPI.APIType.ZIDItems);
             if (this._isOK)
             {
-                Item ai = obj as Item;
-                return ai;
+                return obj as Item;
             }
             return null;
         }
@@ -1161,8 +1145,7 @@ namespace SyviDex.DataModel
             object obj = await GetApiContent(string.Format(ZendenexAPI.SHARE2AIID, Uri.EscapeDataString(ai.Encode()), Uri.EscapeDataString(Title)), ZendenexAPI.APIType.Share2AIID);
             if (this._isOK)
             {
-                string url = (obj as Share2AIID).URL;
-                return url;
+                return (obj as Share2AIID).URL;
             }
             return null;
         }
