@@ -27,8 +27,7 @@ namespace SyviDex.Selector
                 }
                 if (zdi.Item.GetType() == typeof(LItem))
                 {
-                    object t = Application.Current.Resources["Standard130ItemTemplate_LItem"];
-                    return t as DataTemplate;
+                    return Application.Current.Resources["Standard130ItemTemplate_LItem"] as DataTemplate;
                 }
                 // Items with no image, icon or LItem type get the app logo assigned to the item
                 // itself, so a later selection returns DefaultTemplate at once.

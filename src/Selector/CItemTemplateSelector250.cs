@@ -19,11 +19,11 @@ namespace SyviDex.Selector
 
         protected override DataTemplate SelectTemplateCore(object item, DependencyObject container)
         {
-            // The item must be a ZendenexDataItem. Anything else makes CItem null, and reading
+            // The item must be a ZendenexDataItem. Anything else makes zdi null, and reading
             // UIControl on the next line throws a NullReferenceException.
-            ZendenexDataItem CItem = item as ZendenexDataItem;
+            ZendenexDataItem zdi = item as ZendenexDataItem;
 
-            switch (CItem.UIControl)
+            switch (zdi.UIControl)
             {
                 case 0:
                 case 5:
@@ -32,13 +32,13 @@ namespace SyviDex.Selector
 
                         // In modes 0, 5 and 6, a CType 1 item prefers an image, then a subtitle.
                         // With neither, it gets the NoComment card.
-                        if (CItem.CType == 1)
+                        if (zdi.CType == 1)
                         {
-                            if (CItem.HasImage)
+                            if (zdi.HasImage)
                             {
                                 return Application.Current.Resources["Taobao250x250ItemTemplate"] as DataTemplate;
                             }
-                            else if (!string.IsNullOrEmpty(CItem.Subtitle))
+                            else if (!string.IsNullOrEmpty(zdi.Subtitle))
                             {
                                 return Application.Current.Resources["Taobao250x250ItemTemplate_NoImage"] as DataTemplate;
                             }
@@ -47,9 +47,9 @@ namespace SyviDex.Selector
                                 return Application.Current.Resources["Taobao250x250ItemTemplate_NoComment"] as DataTemplate;
                             }
                         }
-                        else if (CItem.CType == 2)
+                        else if (zdi.CType == 2)
                         {
-                            if (CItem.HasImage == true)
+                            if (zdi.HasImage == true)
                             {
                                 return Application.Current.Resources["Weibo450x120ItemTemplate_LeftImage"] as DataTemplate;
                             }
@@ -58,27 +58,27 @@ namespace SyviDex.Selector
                                 return Application.Current.Resources["Weibo450x120ItemTemplate_NoImage"] as DataTemplate;
                             }
                         }
-                        else if (CItem.CType == 3)
+                        else if (zdi.CType == 3)
                         {
                             // Within this group, mode 6 shows forum items as title-only cards;
                             // modes 0 and 5 use the no-image forum card.
-                            if (CItem.UIControl == 6)
+                            if (zdi.UIControl == 6)
                             {
                                 return Application.Current.Resources["Forum450x120ItemTemplate_OnlyTitle"] as DataTemplate;
                             }
 
                             return Application.Current.Resources["Forum360x120ItemTemplate_NoImage"] as DataTemplate;
                         }
-                        else if (CItem.CType == 4)
+                        else if (zdi.CType == 4)
                         {
-                            if (CItem.UIControl == 6)
+                            if (zdi.UIControl == 6)
                             {
                                 return Application.Current.Resources["Forum450x120ItemTemplate_OnlyTitle"] as DataTemplate;
                             }
 
                             // A CType 4 item with an image uses the standard square card; without
                             // one, it falls back to the title-only forum card.
-                            if (CItem.HasImage)
+                            if (zdi.HasImage)
                             {
                                 return Application.Current.Resources["Standard250x250ItemTemplate"] as DataTemplate;
                             }
@@ -93,7 +93,7 @@ namespace SyviDex.Selector
                             // An item with an image skips this no-image card. IsNullOrEmpty treats
                             // a whitespace-only subtitle as present, so such an item gets NoImg
                             // here. The default branch trims first and sends it to NoComment.
-                            if (!string.IsNullOrEmpty(CItem.Subtitle) && !CItem.HasImage)
+                            if (!string.IsNullOrEmpty(zdi.Subtitle) && !zdi.HasImage)
                             {
                                 return Application.Current.Resources["Standard250x250ItemTemplate_NoImg"] as DataTemplate;
                             }
@@ -102,12 +102,12 @@ namespace SyviDex.Selector
                                 // This is an exact type match, so a subclass of LItem does not
                                 // count here. It is only reached when there is no subtitle or an
                                 // image; an LItem with only a subtitle got the NoImg template above.
-                                if (CItem.Item.GetType() == typeof(LItem))
+                                if (zdi.Item.GetType() == typeof(LItem))
                                 {
                                     return Application.Current.Resources["Standard120x120ItemTemplate"] as DataTemplate;
                                 }
 
-                                if (CItem.HasImage)
+                                if (zdi.HasImage)
                                 {
                                     return Application.Current.Resources["Standard250x250ItemTemplate"] as DataTemplate;
                                 }
@@ -122,28 +122,28 @@ namespace SyviDex.Selector
                 case 1:
                 case 3:
                     {
-                        if (CItem.CType == 1)
+                        if (zdi.CType == 1)
                         {
                             // Only the square sizes 3x3, 2x2 and 1x1 have a Main template. Any
                             // other size, including a non-square one such as 2x1, drops to the
                             // forum 360x120 card.
-                            if (CItem.Width == 3 && CItem.Height == 3)
+                            if (zdi.Width == 3 && zdi.Height == 3)
                             {
                                 return Application.Current.Resources["Main470x470ItemTemplate"] as DataTemplate;
                             }
-                            else if (CItem.Width == 2 && CItem.Height == 2)
+                            else if (zdi.Width == 2 && zdi.Height == 2)
                             {
                                 return Application.Current.Resources["Main310x310ItemTemplate"] as DataTemplate;
                             }
-                            else if (CItem.Width == 1 && CItem.Height == 1)
+                            else if (zdi.Width == 1 && zdi.Height == 1)
                             {
                                 return Application.Current.Resources["Main150x150ItemTemplateCItem"] as DataTemplate;
                             }
                             return Application.Current.Resources["Forum360x120ItemTemplate_NoImage"] as DataTemplate;
                         }
-                        else if (CItem.CType == 2)
+                        else if (zdi.CType == 2)
                         {
-                            if (CItem.HasImage == true)
+                            if (zdi.HasImage == true)
                             {
                                 return Application.Current.Resources["Weibo450x120ItemTemplate_LeftImage"] as DataTemplate;
                             }
@@ -152,18 +152,18 @@ namespace SyviDex.Selector
                                 return Application.Current.Resources["Weibo450x120ItemTemplate_NoImage"] as DataTemplate;
                             }
                         }
-                        else if (CItem.CType == 3)
+                        else if (zdi.CType == 3)
                         {
                             return Application.Current.Resources["Forum360x120ItemTemplate_NoImage"] as DataTemplate;
                         }
-                        else if (CItem.CType == 4)
+                        else if (zdi.CType == 4)
                         {
-                            if (CItem.UIControl == 6)
+                            if (zdi.UIControl == 6)
                             {
                                 return Application.Current.Resources["Forum450x120ItemTemplate_OnlyTitle"] as DataTemplate;
                             }
 
-                            if (CItem.HasImage)
+                            if (zdi.HasImage)
                             {
                                 return Application.Current.Resources["Standard250x250ItemTemplate"] as DataTemplate;
                             }
@@ -179,17 +179,17 @@ namespace SyviDex.Selector
                             // For items whose CType is not 1 to 4, tile size is only considered
                             // when the item has an image. Without an image, the no-image microblog
                             // card is used whatever the size.
-                            if (CItem.HasImage)
+                            if (zdi.HasImage)
                             {
-                                if (CItem.Width == 3 && CItem.Height == 3)
+                                if (zdi.Width == 3 && zdi.Height == 3)
                                 {
                                     return Application.Current.Resources["Main470x470ItemTemplate"] as DataTemplate;
                                 }
-                                else if (CItem.Width == 2 && CItem.Height == 2)
+                                else if (zdi.Width == 2 && zdi.Height == 2)
                                 {
                                     return Application.Current.Resources["Main310x310ItemTemplate"] as DataTemplate;
                                 }
-                                else if (CItem.Width == 1 && CItem.Height == 1)
+                                else if (zdi.Width == 1 && zdi.Height == 1)
                                 {
                                     return Application.Current.Resources["Main150x150ItemTemplateCItem"] as DataTemplate;
                                 }
@@ -208,9 +208,9 @@ namespace SyviDex.Selector
                 // tile size.
                 case 4:
                     {
-                        if (CItem.CType == 1)
+                        if (zdi.CType == 1)
                         {
-                            if (CItem.HasImage)
+                            if (zdi.HasImage)
                             {
                                 return Application.Current.Resources["Taobao360x120ItemTemplate_LeftImage"] as DataTemplate;
                             }
@@ -219,9 +219,9 @@ namespace SyviDex.Selector
                                 return Application.Current.Resources["Taobao240x120ItemTemplate_NoImage"] as DataTemplate;
                             }
                         }
-                        else if (CItem.CType == 2)
+                        else if (zdi.CType == 2)
                         {
-                            if (CItem.HasImage == true)
+                            if (zdi.HasImage == true)
                             {
                                 return Application.Current.Resources["Weibo450x120ItemTemplate_LeftImage"] as DataTemplate;
                             }
@@ -230,18 +230,18 @@ namespace SyviDex.Selector
                                 return Application.Current.Resources["Weibo450x120ItemTemplate_NoImage"] as DataTemplate;
                             }
                         }
-                        else if (CItem.CType == 3)
+                        else if (zdi.CType == 3)
                         {
                             return Application.Current.Resources["Forum360x120ItemTemplate_NoImage"] as DataTemplate;
                         }
-                        else if (CItem.CType == 4)
+                        else if (zdi.CType == 4)
                         {
-                            if (CItem.UIControl == 6)
+                            if (zdi.UIControl == 6)
                             {
                                 return Application.Current.Resources["Forum450x120ItemTemplate_OnlyTitle"] as DataTemplate;
                             }
 
-                            if (CItem.HasImage)
+                            if (zdi.HasImage)
                             {
                                 return Application.Current.Resources["Standard250x250ItemTemplate"] as DataTemplate;
                             }
@@ -252,7 +252,7 @@ namespace SyviDex.Selector
                         }
                         else
                         {
-                            if (CItem.HasImage)
+                            if (zdi.HasImage)
                             {
                                 return Application.Current.Resources["Weibo450x120ItemTemplate_LeftImage"] as DataTemplate;
                             }
@@ -269,11 +269,11 @@ namespace SyviDex.Selector
                         // This check must come before the Image check below, because an action
                         // item always takes the ByActionID template, whether or not it already had
                         // an image.
-                        if (CItem.Item.GetType() == typeof(ActionItem))
+                        if (zdi.Item.GetType() == typeof(ActionItem))
                         {
-                            if (CItem.Image == null)
+                            if (zdi.Image == null)
                             {
-                                CItem.SetImage("ms-appx:///Assets/Action" + ((ActionItem)CItem.Item).ActionID + ".png");
+                                zdi.SetImage("ms-appx:///Assets/Action" + ((ActionItem)zdi.Item).ActionID + ".png");
                             }
 
                             return Application.Current.Resources["Standard250x250ItemTemplate_ByActionID"] as DataTemplate;
@@ -281,7 +281,7 @@ namespace SyviDex.Selector
 
                         // Any non-null Image selects the template assigned to DefaultTemplate,
                         // ahead of the icon, LItem and subtitle checks.
-                        if (CItem.Image != null)
+                        if (zdi.Image != null)
                         {
                             return DefaultTemplate;
                         }
@@ -289,19 +289,19 @@ namespace SyviDex.Selector
                         {
                             // The icon template is used only when there is no Image and the icon
                             // path is neither null nor empty.
-                            if (CItem.IconImagePath != "" && CItem.IconImagePath != null)
+                            if (zdi.IconImagePath != "" && zdi.IconImagePath != null)
                             {
                                 return Application.Current.Resources["Standard250x250ItemTemplate_ByIconImage"] as DataTemplate;
                             }
 
-                            if (CItem.Item.GetType() == typeof(LItem))
+                            if (zdi.Item.GetType() == typeof(LItem))
                             {
                                 return Application.Current.Resources["Standard120x120ItemTemplate"] as DataTemplate;
                             }
 
                             // A subtitle that is null, empty or only whitespace counts as missing
                             // here.
-                            if (CItem.Subtitle == null || CItem.Subtitle.Trim() == "")
+                            if (zdi.Subtitle == null || zdi.Subtitle.Trim() == "")
                             {
                                 return Application.Current.Resources["Standard250x250ItemTemplate_NoComment"] as DataTemplate; 
                             }

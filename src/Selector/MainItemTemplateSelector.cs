@@ -15,12 +15,6 @@ namespace SyviDex.Selector
         protected override DataTemplate SelectTemplateCore(object item, DependencyObject container)
         {
                 ZendenexDataItem zdi = item as ZendenexDataItem;
-                // The colours read here are never used, so this block has no effect on the result.
-                if (zdi.GetType() == typeof(SyviDex.DataModel.Item))
-                {
-                    string bgcolor = (zdi.Item as SyviDex.DataModel.Item).TileBGColor;
-                    string FontColor = (zdi.Item as SyviDex.DataModel.Item).TileFontColor;
-                }
 
                 // 1x1 tiles: an image-less CItem gets its own template before the fill and
                 // hide-text checks are made.
@@ -28,8 +22,7 @@ namespace SyviDex.Selector
                 {
                     if ((zdi.Item.GetType() == typeof(SyviDex.DataModel.CItem)) && (zdi.Image == null))
                     {
-                        DataTemplate DT = Application.Current.Resources["Main150x150ItemTemplateCItem_NoImg"] as DataTemplate;
-                        return DT;
+                        return Application.Current.Resources["Main150x150ItemTemplateCItem_NoImg"] as DataTemplate;
                     }
                     else
                     {
@@ -44,8 +37,7 @@ namespace SyviDex.Selector
                         {
                             if (zdi.TileType == 3)
                             {
-                                DataTemplate DT = Application.Current.Resources["Main150x150ItemTemplateCItem"] as DataTemplate;
-                                return DT;
+                                return Application.Current.Resources["Main150x150ItemTemplateCItem"] as DataTemplate;
                             }
                         }
                         return DefaultTemplate;
