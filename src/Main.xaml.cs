@@ -92,7 +92,7 @@ namespace SyviDex
         {
             base.OnNavigatedTo(e);
             // LoadState 可能已转到 LaunchPage：此时本页已离开，不再订阅
-            if (this.Frame.Content != (object)this)
+            if (this.Frame.Content != this)
             {
                 return;
             }
@@ -104,7 +104,7 @@ namespace SyviDex
         {
             base.OnNavigatedFrom(e);
             SettingsPane.GetForCurrentView().CommandsRequested -= Main_CommandsRequested;
-            ShareHelp.CacleShar();
+            ShareHelp.CancelShare();
         }
 
         // 设置超级按钮中的账户命令

@@ -89,9 +89,7 @@ namespace SyviDex
         void ScrollView_ViewChanged(object sender, ScrollViewerViewChangedEventArgs e)
         {
             ScrollViewer scrollViewer = sender as ScrollViewer;
-            double scroable=scrollViewer.ScrollableHeight;
-            double scroVertical=scrollViewer.VerticalOffset;
-            if (!e.IsIntermediate && scroVertical >= scroable - 10)
+            if (!e.IsIntermediate && scrollViewer.VerticalOffset >= scrollViewer.ScrollableHeight - 10)
             {
                 pager.LoadMore();
             }
@@ -159,7 +157,7 @@ namespace SyviDex
         {
             Button b = sender as Button;
             // The button's Tag is handed to ActionHandle as the action to run.
-            FrameNavigated((object)b.Tag);
+            FrameNavigated(b.Tag);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace SyviDex.Common
         /// Unsubscribes the same static handler; extra AddShare calls would stack duplicate
         /// handlers, each refilling the request.
         /// </summary>
-        public static void CacleShar()
+        public static void CancelShare()
         {
             dataTransferManager.DataRequested -= dataTransferManager_DataRequested;
         }

@@ -108,8 +108,7 @@ namespace SyviDex.Common
                     Windows.Storage.StorageFile file = await rootFolder.GetFileAsync(fileName);
                     // The caller owns the returned stream and must dispose it. A missing file
                     // throws into the catch and yields null.
-                    Stream stream = (await file.OpenStreamForReadAsync()) as Stream;
-                    return stream;
+                    return await file.OpenStreamForReadAsync();
                 }
                 else
                 {
@@ -144,7 +143,7 @@ namespace SyviDex.Common
         {
             try
             {
-                string Md5Urlstr = "http://api.imagehost.example/utility/imageshow.ashx?ShowOrg=1&u=";
+                string imageProxyUrl = "http://api.imagehost.example/utility/imageshow.ashx?ShowOrg=1&u=";
 
                 StorageFolder rootFolder = await CreateOrGetAppFolder(isMain);
 
@@ -166,11 +165,10 @@ namespace SyviDex.Common
                     {
                         HttpClientHandler ch = new HttpClientHandler();
                         ch.AutomaticDecompression = System.Net.DecompressionMethods.GZip|DecompressionMethods.Deflate;
-                        // This is int.MaxValue, so request buffering is not capped.
-                        ch.MaxRequestContentBufferSize = 2147483647;
-                        using (HttpClient http2 = new HttpClient(ch))
+                        ch.MaxRequestContentBufferSize = int.MaxValue;
+                        using (HttpClient http = new HttpClient(ch))
                         {
-                            HttpResponseMessage message = await http2.GetAsync(Md5Urlstr + imageUrl);
+                            HttpResponseMessage message = await http.GetAsync(imageProxyUrl + imageUrl);
                             // An error status throws into the catch below, and the file is only
                             // created after a good response, so a failed request caches nothing.
                             message.EnsureSuccessStatusCode();
@@ -247,10 +245,10 @@ namespace SyviDex.Common
                 {
                     // Only files in the folder are listed and deleted. The folder itself and any
                     // subfolders remain.
-                    IReadOnlyList<StorageFile> readfjl = await rootFolder.GetFilesAsync();
-                    if (readfjl.Count > 0)
+                    IReadOnlyList<StorageFile> files = await rootFolder.GetFilesAsync();
+                    if (files.Count > 0)
                     {
-                        foreach (var item in readfjl)
+                        foreach (var item in files)
                         {
                             await item.DeleteAsync();
                         }

@@ -77,14 +77,14 @@ namespace SyviDex.Controls
             this.btnSubmit.Content = progress;
             var zendenexDataSource = new DataModel.ZendenexDataSource();
 
-            var UserRegLoginResult = await zendenexDataSource.UserPswEdit(oldPwd, newPassword);
+            var result = await zendenexDataSource.UserPswEdit(oldPwd, newPassword);
             // Only a status of 1 counts as success; a null result or null status is treated as
             // failure.
-            if (UserRegLoginResult != null && UserRegLoginResult.StatusInfo != null && UserRegLoginResult.StatusInfo.Status == 1)
+            if (result != null && result.StatusInfo != null && result.StatusInfo.Status == 1)
             {               
-                    Windows.Storage.ApplicationDataContainer roamingSettings = Windows.Storage.ApplicationData.Current.LocalSettings;
+                    Windows.Storage.ApplicationDataContainer localSettings = Windows.Storage.ApplicationData.Current.LocalSettings;
                     // A placeholder is stored under the key rather than the new password.
-                    roamingSettings.Values["PassWord"] = "* * * * * *";
+                    localSettings.Values["PassWord"] = "* * * * * *";
                     this.txtPassword.Password = "";
                     this.txtNewPassword.Password = "";
                     this.txtConfirmPassword.Password = "";

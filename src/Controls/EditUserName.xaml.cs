@@ -39,7 +39,7 @@ namespace SyviDex.Controls
             this.nameErrorInfo.Text ="";
             this.passwordErrorInfo.Text = "";
             // Both values are trimmed; a name made only of spaces is rejected as empty.
-            var userName = this.txUserName.Text.Trim();
+            var userName = this.txtUserName.Text.Trim();
              var password = this.txtPassword.Password.Trim();
              if (string.IsNullOrEmpty(password))
              {
@@ -66,16 +66,16 @@ namespace SyviDex.Controls
             this.btnSubmit.Content = progress;
             var zendenexDataSource = new DataModel.ZendenexDataSource();
 
-            var UserRegLoginResult = await zendenexDataSource.UserNameEdit(password, userName);
+            var result = await zendenexDataSource.UserNameEdit(password, userName);
             // Local settings are updated only when the service reports status 1, so a failed call
             // leaves the stored name unchanged.
-            if (UserRegLoginResult != null && UserRegLoginResult.StatusInfo != null && UserRegLoginResult.StatusInfo.Status == 1)
+            if (result != null && result.StatusInfo != null && result.StatusInfo.Status == 1)
             {
 
-                Windows.Storage.ApplicationDataContainer roamingSettings = Windows.Storage.ApplicationData.Current.LocalSettings;
-                roamingSettings.Values["UserName"] = userName;
+                Windows.Storage.ApplicationDataContainer localSettings = Windows.Storage.ApplicationData.Current.LocalSettings;
+                localSettings.Values["UserName"] = userName;
                 this.txtPassword.Password = "";
-                this.txUserName.Text = "";
+                this.txtUserName.Text = "";
             }
             // The button is restored on every path that reaches the service call.
             this.txtResult.Text = zendenexDataSource.ReturnCode ?? "操作失败";

@@ -29,7 +29,7 @@ namespace SyviDex.Controls
 
         public ZendenexDataItem currentZendenexDataItem; // pic资源
 
-        public ZendenexDataItem _CurrentZendenexDataItem
+        public ZendenexDataItem CurrentZendenexDataItem
         {
             get { return currentZendenexDataItem; }
             set
@@ -48,9 +48,9 @@ namespace SyviDex.Controls
 
         public static readonly DependencyProperty SourceProperty =
        DependencyProperty.Register("Source", typeof(ObservableCollection<ZendenexDataItem>),
-       typeof(ImageCarousel), new PropertyMetadata(null, OnZendenexDataItemChanged));
+       typeof(ImageCarousel), new PropertyMetadata(null, OnSourceChanged));
 
-        private static void OnZendenexDataItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ImageCarousel obj = (ImageCarousel)d;
 
@@ -98,28 +98,28 @@ namespace SyviDex.Controls
             set { SetValue(SourceProperty, value); }
         }
 
-        public static readonly DependencyProperty CarsouleParamProperty =
-         DependencyProperty.Register("CarsouleParam", typeof(Object),
-         typeof(ImageCarousel), new PropertyMetadata(null, OnCarsouleParamChanged));
+        public static readonly DependencyProperty CarouselParamProperty =
+         DependencyProperty.Register("CarouselParam", typeof(Object),
+         typeof(ImageCarousel), new PropertyMetadata(null, OnCarouselParamChanged));
 
-        private static void OnCarsouleParamChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnCarouselParamChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ImageCarousel factory = (ImageCarousel)d;
-            if (factory.CarsouleParam != null)
+            ImageCarousel carousel = (ImageCarousel)d;
+            if (carousel.CarouselParam != null)
             {
-                factory._actionItem = factory.CarsouleParam as ActionItem;
-                factory.StartLoadData();
+                carousel._actionItem = carousel.CarouselParam as ActionItem;
+                carousel.StartLoadData();
             }
         }
 
         async void StartLoadData()
         {
             ZendenexAPI zhuiapi = new ZendenexAPI();
-            var tempres = await zhuiapi.GetApiContent(string.Format(ZendenexAPI.LIST, _actionItem.ZID, _actionItem.ActionID, _actionItem.SourceID, _actionItem.ActionParam), ZendenexAPI.APIType.ContentList);
+            var reply = await zhuiapi.GetApiContent(string.Format(ZendenexAPI.LIST, _actionItem.ZID, _actionItem.ActionID, _actionItem.SourceID, _actionItem.ActionParam), ZendenexAPI.APIType.ContentList);
 
             if (zhuiapi.IsOK)
             {
-                var result = tempres as ListInfo;
+                var result = reply as ListInfo;
                 if (result != null)
                 {
                     ObservableCollection<ZendenexDataItem> source = new ObservableCollection<ZendenexDataItem>();
@@ -162,17 +162,17 @@ namespace SyviDex.Controls
                         }
                     }
 
-                    // Assigning Source raises OnZendenexDataItemChanged, which builds the dots and
+                    // Assigning Source raises OnSourceChanged, which builds the dots and
                     // starts the timer.
                     this.Source = source;
                 }
             }
         }
 
-        public Object CarsouleParam
+        public Object CarouselParam
         {
-            get { return GetValue(CarsouleParamProperty); }
-            set { SetValue(CarsouleParamProperty, value); }
+            get { return GetValue(CarouselParamProperty); }
+            set { SetValue(CarouselParamProperty, value); }
         }
 
         private ActionItem _actionItem;
@@ -190,13 +190,13 @@ namespace SyviDex.Controls
                 {
                     // Wraps from the last item back to the first, e.g. with 6 items index 5 moves
                     // to 0.
-                    _CurrentZendenexDataItem = i == Source.Count - 1 ? Source[0] : Source[i + 1];
-                    (btnContainer.Children[Func.GetQueryInt(_CurrentZendenexDataItem.Index)] as TiggerButton).Opacity = 1.00;
+                    CurrentZendenexDataItem = i == Source.Count - 1 ? Source[0] : Source[i + 1];
+                    (btnContainer.Children[Func.GetQueryInt(CurrentZendenexDataItem.Index)] as TiggerButton).Opacity = 1.00;
                     // Dims the previous dot; for item 0 the previous is the last dot, completing
                     // the wrap.
-                    if (Func.GetQueryInt(_CurrentZendenexDataItem.Index) > 0)
+                    if (Func.GetQueryInt(CurrentZendenexDataItem.Index) > 0)
                     {
-                        (btnContainer.Children[Func.GetQueryInt(_CurrentZendenexDataItem.Index) - 1] as TiggerButton).Opacity = 0.50;
+                        (btnContainer.Children[Func.GetQueryInt(CurrentZendenexDataItem.Index) - 1] as TiggerButton).Opacity = 0.50;
                     }
                     else
                     {
@@ -280,7 +280,7 @@ namespace SyviDex.Controls
             // Opens the page for the item currently shown, once Source has given one.
             if (currentZendenexDataItem != null)
             {
-                FrameNavigated(_CurrentZendenexDataItem.Item);
+                FrameNavigated(CurrentZendenexDataItem.Item);
             }
         }
 

@@ -94,14 +94,14 @@ namespace SyviDex.Controls
 
         //数据变化时重新加载图片数据
         public static readonly DependencyProperty SourceProperty =
-            DependencyProperty.Register("Source", typeof(Object), typeof(ImageControl), new PropertyMetadata(null, OnZendenexDataItemChanged));
+            DependencyProperty.Register("Source", typeof(Object), typeof(ImageControl), new PropertyMetadata(null, OnSourceChanged));
 
         /// <summary>
         /// Dispatches on the runtime type of Source. Each branch derives a URL, looks in the cache
         /// when CallCache is true, and otherwise loads from the web and, for most types, starts a
         /// background save.
         /// </summary>
-        private async static void OnZendenexDataItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private async static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
 
             string imageURL = string.Empty;
@@ -417,8 +417,7 @@ namespace SyviDex.Controls
                         // Concatenating with an empty string turns ZID into its string form for
                         // the lookup.
                         Item updateItem = await zds.ZIDItems(item.ZID + "", false);
-                        Item UpdateItem = updateItem as Item;
-                        FrameNavigated(UpdateItem);
+                        FrameNavigated(updateItem);
                     }
                 }
                 else

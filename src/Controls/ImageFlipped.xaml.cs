@@ -33,10 +33,10 @@ namespace SyviDex.Controls
                    "Source",
                    typeof(ObservableCollection<ZendenexDataGroup>),
                    typeof(ImageFlipped),
-                   new PropertyMetadata(null, OnZendenexDataItemChanged)
+                   new PropertyMetadata(null, OnSourceChanged)
                    );
 
-        static void OnZendenexDataItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ImageFlipped obj = (ImageFlipped)d;
             if (obj.Source != null && obj.Source.Count > 0)
@@ -45,16 +45,15 @@ namespace SyviDex.Controls
                 // always supplies exactly nine groups, and any extra groups from other callers are
                 // dropped by the break below.
                 int rowcolumn = 3;
-                int rowcolumn2 = rowcolumn;
                 int row = 0;
                 int column = 0;
-                int itemToatl = rowcolumn * rowcolumn2;
-                // SplitGrd only adds definitions, so the grid and tiles of an earlier Source are
+                int itemTotal = rowcolumn * rowcolumn;
+                // SplitGrid only adds definitions, so the grid and tiles of an earlier Source are
                 // cleared first.
                 obj.main.Children.Clear();
                 obj.main.RowDefinitions.Clear();
                 obj.main.ColumnDefinitions.Clear();
-                SplitGrd(obj.main, rowcolumn, rowcolumn2);
+                SplitGrid(obj.main, rowcolumn, rowcolumn);
 
                 for (int i = 0; i < obj.Source.Count; i++)
                 {
@@ -89,7 +88,7 @@ namespace SyviDex.Controls
                     Grid.SetColumn(hubTile, column);
                     column++;
                     // This stops after the ninth tile (i = 8), when the grid is full.
-                    if (i == itemToatl - 1)
+                    if (i == itemTotal - 1)
                     {
                         break;
                     }
@@ -168,7 +167,7 @@ namespace SyviDex.Controls
                             }
                             newItems.Add(group);
                         }
-                        // Assigning Source runs OnZendenexDataItemChanged, which builds the tile
+                        // Assigning Source runs OnSourceChanged, which builds the tile
                         // grid.
                         this.Source = newItems;
                     }
@@ -194,7 +193,7 @@ namespace SyviDex.Controls
 
         public object TargetParam
         {
-            get { return (object)GetValue(TargetParamProperty); }
+            get { return GetValue(TargetParamProperty); }
             set { this.SetValue(TargetParamProperty, value); }
         }
 
@@ -218,7 +217,7 @@ namespace SyviDex.Controls
         /// <param name="grid">父控件</param>
         /// <param name="rowCount">行数</param>
         /// <param name="columnCount">列数</param>
-        protected static void SplitGrd(Grid grid, int rowCount, int columnCount)
+        protected static void SplitGrid(Grid grid, int rowCount, int columnCount)
         {
             // All rows and columns are sized Auto, so each cell fits its tile instead of sharing
             // the space evenly.

@@ -49,7 +49,6 @@ namespace SyviDex.Controls
         public ImageScroll()
         {
             this.InitializeComponent();
-            new Random();
             dx = 1;
             dy = 1;
         }
@@ -60,7 +59,7 @@ namespace SyviDex.Controls
             timer.Interval = System.TimeSpan.FromMilliseconds(30);//这个设置影响到滚动速度
             // Detaching first keeps a single Tick handler however often Load runs.
             timer.Tick -= timer_Tick;
-            timer.Tick += new System.EventHandler<object>(timer_Tick);
+            timer.Tick += timer_Tick;
             timer.Start();
         }
 
@@ -69,18 +68,18 @@ namespace SyviDex.Controls
             // dx is only ever negated from 1, so this branch is not reached by the shown code.
             if (dx == 0)
             {
-                this.conentImage.Stretch = Stretch.UniformToFill;
+                this.contentImage.Stretch = Stretch.UniformToFill;
             }
             else
             {
                 switch (ScrollType)
                 {
-                    case 0:
+                    case (int)ScrollTypeEnum.ApplyScrollLeft:
                         // The phase ends when the offset reaches the overflow, which is the image
                         // size minus the control size, or returns to 0.
-                        if ((horizontal >= this.conentImage.Width - this.ActualWidth && location == 0) ||
+                        if ((horizontal >= this.contentImage.Width - this.ActualWidth && location == 0) ||
                             (horizontal <= 0 && location == 2) ||
-                            (vertical >= this.conentImage.Height - this.ActualHeight && location == 1) ||
+                            (vertical >= this.contentImage.Height - this.ActualHeight && location == 1) ||
                             (vertical <= 0 && location == 3)
                              )
                         {
@@ -122,10 +121,10 @@ namespace SyviDex.Controls
                             }
                         }
                         break;
-                    case 1:
+                    case (int)ScrollTypeEnum.ApplyScrollRightOrLeft:
                         // Horizontal ping-pong: isback is false while moving right and true while
                         // returning left.
-                        if ((horizontal >= this.conentImage.Width - this.ActualWidth && isback == false) ||
+                        if ((horizontal >= this.contentImage.Width - this.ActualWidth && isback == false) ||
                             (horizontal <= 0 && isback == true))
                         {
                             count++;
@@ -142,8 +141,8 @@ namespace SyviDex.Controls
                         }
                         scroll.ScrollToHorizontalOffset(horizontal);
                         break;
-                    case 2:
-                        if ((vertical >= this.conentImage.Height - this.ActualHeight && isback == false) ||
+                    case (int)ScrollTypeEnum.ApplyScrollTopOrBottom:
+                        if ((vertical >= this.contentImage.Height - this.ActualHeight && isback == false) ||
                             (vertical <= 0 && isback == true)
                             )
                         {
@@ -204,7 +203,7 @@ namespace SyviDex.Controls
                 // A new image starts unsized and unscrolled: the last image's pinned size,
                 // offsets and phase are dropped, and ImageOpened measures it again.
                 obj.timer.Stop();
-                obj.conentImage.Width = obj.conentImage.Height = double.NaN;
+                obj.contentImage.Width = obj.contentImage.Height = double.NaN;
                 obj.horizontal = obj.vertical = obj.count = 0;
                 obj.location = 0;
                 obj.isback = false;
@@ -212,7 +211,7 @@ namespace SyviDex.Controls
                 obj.scroll.ScrollToHorizontalOffset(0);
                 obj.scroll.ScrollToVerticalOffset(0);
                 // Only a BitmapImage is shown. Any other type clears the image.
-                obj.conentImage.Source = obj.Source as BitmapImage;
+                obj.contentImage.Source = obj.Source as BitmapImage;
             }
         }
         protected override void OnApplyTemplate()
@@ -227,36 +226,36 @@ namespace SyviDex.Controls
             // The displayed size is capped at twice the control's size in each dimension, which
             // bounds how far the view has to pan. The size is also pinned to an explicit value so
             // that the tick bounds use fixed numbers.
-            if (this.conentImage.ActualWidth > this.ActualWidth * 2)
+            if (this.contentImage.ActualWidth > this.ActualWidth * 2)
             {
-                this.conentImage.Width = this.ActualWidth * 2;
+                this.contentImage.Width = this.ActualWidth * 2;
             }
             else
             {
-                this.conentImage.Width = this.conentImage.ActualWidth;
+                this.contentImage.Width = this.contentImage.ActualWidth;
             }
 
-            if (this.conentImage.ActualHeight > this.ActualHeight * 2)
+            if (this.contentImage.ActualHeight > this.ActualHeight * 2)
             {
-                this.conentImage.Height = this.ActualHeight * 2;
+                this.contentImage.Height = this.ActualHeight * 2;
             }
             else
             {
-                this.conentImage.Height = this.conentImage.ActualHeight;
+                this.contentImage.Height = this.contentImage.ActualHeight;
             }
             // The scroll mode follows which dimensions overflow by more than differenceValue. When
             // both overflow, mode 0 pans around all four sides.
-            if (this.conentImage.Width > this.ActualWidth + differenceValue || this.conentImage.Height > this.ActualHeight + differenceValue)
+            if (this.contentImage.Width > this.ActualWidth + differenceValue || this.contentImage.Height > this.ActualHeight + differenceValue)
             {
-                if (this.conentImage.Width > this.ActualWidth + differenceValue && this.conentImage.Height > this.ActualHeight + differenceValue)
+                if (this.contentImage.Width > this.ActualWidth + differenceValue && this.contentImage.Height > this.ActualHeight + differenceValue)
                 {
                     ScrollType = (int)ScrollTypeEnum.ApplyScrollLeft;
                 }
-                else if (this.conentImage.Width > this.ActualWidth + differenceValue)
+                else if (this.contentImage.Width > this.ActualWidth + differenceValue)
                 {
                     ScrollType = (int)ScrollTypeEnum.ApplyScrollRightOrLeft;
                 }
-                else if (this.conentImage.Height > this.ActualHeight + differenceValue)
+                else if (this.contentImage.Height > this.ActualHeight + differenceValue)
                 {
                     ScrollType = (int)ScrollTypeEnum.ApplyScrollTopOrBottom;
                 }
@@ -266,13 +265,13 @@ namespace SyviDex.Controls
             }
             else
             {
-                this.conentImage.Stretch = Stretch.UniformToFill;
+                this.contentImage.Stretch = Stretch.UniformToFill;
             }
 
         }
 
         //图片加载失败事件
-        private void conentImage_ImageFailed(object sender, ExceptionRoutedEventArgs e)
+        private void contentImage_ImageFailed(object sender, ExceptionRoutedEventArgs e)
         {
             (sender as Image).Source = new BitmapImage(new Uri("ms-appx:///Assets/picture_error.png", UriKind.Absolute));
         }

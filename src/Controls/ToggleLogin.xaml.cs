@@ -57,7 +57,7 @@ namespace SyviDex.Controls
             this.passwordErrorInfo.Text = "";
             // Both values are trimmed, so input made only of spaces counts as empty and is
             // rejected below.
-            name = this.txUserName.Text.Trim();
+            name = this.txtUserName.Text.Trim();
             password = this.txtPassword.Password.Trim();
             if (string.IsNullOrEmpty(name))
             {
@@ -90,7 +90,7 @@ namespace SyviDex.Controls
                 // to display without keeping the secret.
                 localSettings.Values["PassWord"] = "* * * * * *";
                 this.txtPassword.Password = "";
-                this.txUserName.Text = "";
+                this.txtUserName.Text = "";
                 Main mainPage = new Main();
                 mainPage.Load();
 

@@ -27,13 +27,13 @@ namespace SyviDex.Controls
             //初始化变量
             if (localSettings.Values["UserName"] != null && !string.IsNullOrEmpty(localSettings.Values["UserName"].ToString()))
             {
-                this.txtUserName.Text = (string)localSettings.Values["UserName"].ToString();
+                this.txtUserName.Text = localSettings.Values["UserName"].ToString();
             }
             // "PassWord" holds the fixed mask that ToggleLogin writes, so this field shows
             // asterisks rather than a real password.
             if (localSettings.Values["PassWord"] != null && !string.IsNullOrEmpty(localSettings.Values["PassWord"].ToString()))
             {
-                this.txtPassword.Text = (string)localSettings.Values["PassWord"].ToString();
+                this.txtPassword.Text = localSettings.Values["PassWord"].ToString();
             }
         }
 

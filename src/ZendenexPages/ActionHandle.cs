@@ -225,10 +225,10 @@ namespace SyviDex.ZendenexPages
             }
             else if (item.GetType() == typeof(LItem))
             {
-                LItem ltem = item as LItem;
-                if (ltem.ActionItems.Count > 0)
+                LItem litem = item as LItem;
+                if (litem.ActionItems.Count > 0)
                 {
-                    await DoNavigate(ltem.ActionItems[0]);
+                    await DoNavigate(litem.ActionItems[0]);
                 }
             }
             else if (item.GetType() == typeof(WeiboTimelineItem))

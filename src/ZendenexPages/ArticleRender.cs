@@ -310,10 +310,10 @@ namespace SyviDex.ZendenexPages
         {
             // The Tag holds a URL-escaped Base64 string of a UTF-8 address. It is unescaped, then
             // decoded, then read as text. Any error during decoding ignores the click.
-            string a = ((FrameworkElement)sender).Tag.ToString();
+            string tag = ((FrameworkElement)sender).Tag.ToString();
             try
             {
-                var buf = CryptographicBuffer.DecodeFromBase64String(Uri.UnescapeDataString(a));
+                var buf = CryptographicBuffer.DecodeFromBase64String(Uri.UnescapeDataString(tag));
                 byte[] nBuf;
                 CryptographicBuffer.CopyToByteArray(buf, out nBuf);
                 string url = System.Text.Encoding.UTF8.GetString(nBuf, 0, nBuf.Length);
