@@ -65,7 +65,6 @@ namespace SyviDex
                 }
                 catch
                 {
-                    ;
                 }
             }
             // Runs before the login check below, so the saved login settings are read only after
@@ -150,7 +149,6 @@ namespace SyviDex
                         }
                         catch
                         {
-                            ;
                         }
                     }
                 }

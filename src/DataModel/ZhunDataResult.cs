@@ -288,8 +288,7 @@ namespace SyviDex.DataModel
             // Text fields that are null become empty pieces, so the count of "\n" separators stays
             // at fifteen. For example, ZID 5 with everything else at its default gives
             // "5\n0\n0\n\n\nFalse\n...".
-            string result = ZID + "\n" + ActionID + "\n" + ActionType + "\n" + ActionName + "\n" + SourceID + "\n" + DefaultAction + "\n" + Description + "\n" + ActionParam + "\n" + IMG + "\n" + UIControl + "\n" + CacheTime + "\n" + ConfirmTitle + "\n" + UIWindow + "\n" + UIBack + "\n" + APIURL + "\n" + DynaID;
-            return result;
+            return ZID + "\n" + ActionID + "\n" + ActionType + "\n" + ActionName + "\n" + SourceID + "\n" + DefaultAction + "\n" + Description + "\n" + ActionParam + "\n" + IMG + "\n" + UIControl + "\n" + CacheTime + "\n" + ConfirmTitle + "\n" + UIWindow + "\n" + UIBack + "\n" + APIURL + "\n" + DynaID;
         }
     }
 
